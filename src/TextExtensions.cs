@@ -1,0 +1,149 @@
+using UnityEngine;
+public static class TextExtensions
+{
+    public static bool needLog = false;
+	/// <summary>
+	/// In play mode an unchanged text returns early, skipping the font swap and refit. In the
+	/// editor the text is always reapplied. Fitting happens only when a GUI_TextMesh is present and
+	/// fit is true.
+	/// </summary>
+	public static void SetText(this TextMesh label, string text,bool fit = true)
+	{
+        if(Application.isPlaying)
+        {
+		    if(label.text == text)
+			    return;
+        }
+        if (label.font != Localization.GetFont())
+            label.font = Localization.GetFont();
+        if (label.GetComponent<MeshRenderer>().sharedMaterial != Localization.GetMaterial())
+            label.GetComponent<MeshRenderer>().material = Localization.GetMaterial();
+
+		label.text = text;
+		var textMesh = label.GetComponent<GUI_TextMesh>();
+		if (textMesh != null)
+		{
+			if(fit)
+			    label.FitToSize(textMesh.maxCharacterSize, textMesh.width, textMesh.height);
+			textMesh.UpdateOutlines();
+			textMesh.UpdateShadow();
+		}
+		var textShadow = label.GetComponent<TextShadow>();
+		if (textShadow != null)
+		{
+			textShadow.Refresh();
+		}
+	}
+
+	public static void SetText(this TextMesh label, string text, float maxSize, int width, int height)
+	{
+		// This call already fits to the GUI_TextMesh sizes, if there is one. The given sizes then
+		// refit the text.
+		label.SetText (text);
+		FitToSize(label, maxSize, width, height);
+		if (label.GetComponent<TextShadow>() != null)
+		{
+			label.GetComponent<TextShadow>().Refresh();
+		}
+	}
+
+	public static void SetTextNoFontChange(this TextMesh label, string text, float maxSize, int width, int height)
+	{
+		label.text = text;
+		FitToSize(label, maxSize, width, height);
+		if (label.GetComponent<TextShadow>() != null)
+		{
+			label.GetComponent<TextShadow>().Refresh();
+		}
+	}
+
+    /// <summary>
+    /// Scratch state shared by every call. FitToSize must never run re-entrantly.
+    /// </summary>
+    private static char[] delimiterChars = { ' ', '\t' };
+    private static string[] words = null;
+    private static string tempStr = string.Empty;
+    private static bool ok = true;
+    private static int len = 0;
+    private static string originalText = null;
+    /// <summary>
+    /// Starts at maxSize and adds words one at a time, breaking the line before a word that would
+    /// pass width. When the height is passed, or the first word alone is too wide, the size drops
+    /// by 0.5 and the layout restarts. For example, maxSize 3 tries 3, 2.5, 2, 1.5, 1 and then 0.5,
+    /// which is clamped back to 1. Width and height are compared against the renderer's world
+    /// bounds.
+    /// </summary>
+    public static void FitToSize(this TextMesh label, float maxSize, int width, int height)
+    {
+        originalText = label.text;
+        label.characterSize = maxSize;
+        // Splits on spaces and tabs only, so existing newlines stay inside words.
+        words = originalText.Split(delimiterChars);
+        tempStr = string.Empty;
+        ok = true;
+        len = words.Length;
+        Renderer tsRenderer = label.GetComponent<Renderer>();
+        while (true)
+        {
+            tempStr = string.Empty;
+            label.text = string.Empty;
+            ok = true;
+            for (int i = 0; i < len; i++)
+            {
+                tempStr = string.Empty + label.text;
+                if (i > 0)
+                {
+                    label.text = label.text + " " + words[i];
+                }
+                else
+                {
+                    label.text = label.text + words[i];
+                }
+
+                if (tsRenderer.bounds.size.x > width)
+                {
+                    // Only the very first word has nothing before it to break at. Its overflow
+                    // forces a smaller size.
+                    if (tempStr != string.Empty)
+                    {
+                        label.text = tempStr + "\n" + words[i];
+                    }
+                    else
+                    {
+                        label.characterSize -= 0.5f;
+                        // Pushing i past the end ends this pass, and the while loop retries at the
+                        // smaller size.
+                        i = words.Length;
+                        ok = false;
+                    }
+                    if (ok)
+                    {
+                        if (tsRenderer.bounds.size.y > height)
+                        {
+                            label.characterSize -= 0.5f;
+                            i = words.Length;
+                            ok = false;
+                        }
+                    }
+                }
+                if (ok)
+                {
+                    if (tsRenderer.bounds.size.y > height)
+                    {
+                        label.characterSize -= 0.5f;
+                        i = words.Length;
+                        ok = false;
+                    }
+                }
+            }
+            if (ok || label.characterSize < 1.0f)
+            {
+                if (label.characterSize < 1.0f)
+                {
+                    label.characterSize = 1.0f;
+                }
+                break;
+            }
+        }
+    }
+}

@@ -90,7 +90,7 @@ public class CoreAdapterGP : ICoreAdapter
 		SaveLocalNotifications ();
 	}
 
-	void ClearLocalNotifications(){
+	public override void ClearLocalNotifications(){
 
 		// "LN" holds the scheduled ids separated by commas, for example "3,7". An empty value
 		// splits into one empty entry that fails TryParse, so nothing is cancelled.

@@ -106,6 +106,8 @@ public class GUI2D : MonoBehaviour {
         skilltree = 23
 	}
 
+	public static class ePopupController { public const int GeneralInfo = 1; }
+
 	public HUD GetHUD() { return Hud; }
 
 	void Awake()

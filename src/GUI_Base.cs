@@ -112,7 +112,7 @@ public class GUI_Base : MonoBehaviour
 		}
 	}
 
-	public IEnumerator Show() {
+	public virtual IEnumerator Show() {
 		// A second Show on an open GUI does nothing.
 		if (isShown) {
 			Debug.Log("isShown!!!!!!");

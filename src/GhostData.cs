@@ -182,7 +182,7 @@ public class GhostData
             BikePosition bp = gd.bps[i];
             // Each value keeps one decimal; "#.0" writes zero as ".0", which the loader parses
             // back to 0.
-            string point = string.Concat(bp.pos.x.ToString("#.0"), "#", bp.pos.y.ToString("#.0"), "#", bp.rot.x.ToString("#.0"), "#", bp.rot.y.ToString("#.0"), "#", bp.rot.z.ToString("#.0"));
+            string point = string.Concat(bp.pos.x.ToString("#.0"), "#", bp.pos.y.ToString("#.0"), "#", bp.ang.x.ToString("#.0"), "#", bp.ang.y.ToString("#.0"), "#", bp.ang.z.ToString("#.0"));
             pathData = string.Concat(pathData, point);
             if (i < gd.bps.Count - 1)
             {

@@ -967,7 +967,7 @@ public class HUD : GUI_Base {
 			ShowHUD(1);	
 			yield return new WaitForEndOfFrame();
 			SoundManager.Instance.PlayMusic(false);
-			SoundManager.Instance.PlayAmbient(RoadGenerator.Instance.levelData.LevelType==eLevel.TropicalStorm ? SoundManager.eAmbientType.Tropical : SoundManager.eAmbientType.City);		
+			SoundManager.Instance.PlayAmbient(RoadGenerator.Instance.levelData.LevelType==eLevel.TropicalStorm ? SoundManager.eAmbientType.Storm : SoundManager.eAmbientType.Normal);		
 	
 			IsReviveInProgress=false;
 			

@@ -208,7 +208,7 @@ public class MissionGUI : GUI_Base
             MissionSystem.needToHandleLevelUp = false;
             GUI2D.Instance.CloseGUI(this);
             GUI2D.Instance.OpenGUI(GUI2D.eID.mission_levelup, 
-                (continueToMenu == GUI2D.eID.results) ? GUI2D.eID.mission_afterresults : GUI2D.eID.hud, 
+                (continueToMenu == GUI2D.eID.results) ? GUI2D.eID.mission_results_afterLevelUp : GUI2D.eID.hud, 
                 GUI2D.eID.none);
         }
         else if (needAnim)

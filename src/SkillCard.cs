@@ -38,7 +38,7 @@ public class SkillCard : MonoBehaviour
 
 		// parent unlocked
 		int ptsNeeded = 0;
-		if (mySkill.parent != SkillTreeManager.Skill.eType.NONE)
+		if (mySkill.parent != SkillTreeManager.Skill.eType.none)
 		{
 			// A parent with no entry counts as 999, meaning not started. Otherwise the value is
 			// the points still missing, which can go negative once the requirement is passed.
@@ -47,7 +47,7 @@ public class SkillCard : MonoBehaviour
 			// leftovers into "unlocked".
 			ptsNeeded = Mathf.Max(ptsNeeded, parentPointsLeft);
 		}
-		if (mySkill.parent2 != SkillTreeManager.Skill.eType.NONE)
+		if (mySkill.parent2 != SkillTreeManager.Skill.eType.none)
 		{
 			int parentPointsLeft = SkillTreeManager.skillPoints.ContainsKey(mySkill.parent2) ? mySkill.pointsReq - SkillTreeManager.skillPoints[mySkill.parent2] : 999;
 			ptsNeeded = Mathf.Max(ptsNeeded, parentPointsLeft);

@@ -13,7 +13,7 @@ public class SocialFriend
 	/// <summary>
 	/// The url is not set by this constructor and stays null until assigned.
 	/// </summary>
-	public SocialFriend(string name, string id, Texture2D photo)
+	public SocialFriend(string name, string id, Texture2D photo = null)
 	{
         this.name = name;
         this.id = id;

@@ -1,0 +1,33 @@
+using UnityEngine;
+
+/// <summary>
+/// Upgrade panel of the garage and results screens: level and next price of each upgrade. The
+/// owner screen handles the taps on the three buttons; Fuel is the brake upgrade.
+/// </summary>
+public class BikeUpgradeGUI : MonoBehaviour {
+
+	public Transform btn_upgradeBike_Speed;
+	public Transform btn_upgradeBike_Handling;
+	public Transform btn_upgradeBike_Fuel;
+
+	public TextMesh txt_level_Speed;
+	public TextMesh txt_level_Handling;
+	public TextMesh txt_level_Fuel;
+	public TextMesh txt_price_Speed;
+	public TextMesh txt_price_Handling;
+	public TextMesh txt_price_Fuel;
+
+	const int MAX_LEVEL = 4;
+
+	public void RefreshGUI(BikeData data) {
+		Refresh(data.BikeType, eUpgrade.speed, txt_level_Speed, txt_price_Speed);
+		Refresh(data.BikeType, eUpgrade.handling, txt_level_Handling, txt_price_Handling);
+		Refresh(data.BikeType, eUpgrade.brake, txt_level_Fuel, txt_price_Fuel);
+	}
+
+	void Refresh(eBike bike, eUpgrade upgrade, TextMesh txtLevel, TextMesh txtPrice) {
+		int level = User.GetBikeLevel(bike, upgrade);
+		txtLevel.SetText(level + "/" + MAX_LEVEL);
+		txtPrice.SetText(level >= MAX_LEVEL ? "MAX" : "$" + Util.FormatCash(User.GetUpgradePrice(bike, level + 1)));
+	}
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// One leaderboard entry of a social adapter.
+/// </summary>
+public class Score
+{
+}

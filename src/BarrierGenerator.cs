@@ -104,7 +104,8 @@ public class BarrierGenerator : MonoBehaviour
     }
 
 	/// <summary>
-	/// Removes a roadblock only if one was spawned, and pushes the next one 500 further.
+	/// Removes a roadblock only if one was spawned, lets traffic emit again, and pushes the next
+	/// one 500 further.
 	/// </summary>
 	public void Restart()
 	{
@@ -112,6 +113,7 @@ public class BarrierGenerator : MonoBehaviour
         {
             DeSpawn(lastBarrier);
         }
+        foreach (var g in carGenerators) g.PauseEmitCars(false);
 
         state = 0; 
 		nextDistance += 500;

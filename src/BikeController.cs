@@ -9,9 +9,9 @@ using UnityEngine.UI;
 public class BikePosition{
 
 	public BikePosition(Vector2 pos, Vector3 ang){
-		// Euler angles above 180 are folded as 360-a, so 350 becomes 10 rather than -10; the
-		// stored x and z keep the size of the lean but lose its sign.
-		this.pos = pos;Vector3 ang2 = ang;if(ang.x > 180){ang2.x = 360-ang.x;}if(ang.z > 180){ang2.z = 360-ang.z;}
+		// Euler angles above 180 are folded as a-360, so 350 becomes -10; the stored x and z keep
+		// the lean's size and sign.
+		this.pos = pos;Vector3 ang2 = ang;if(ang.x > 180){ang2.x = ang.x-360;}if(ang.z > 180){ang2.z = ang.z-360;}
 		this.ang = ang2;
 	}
 
@@ -698,7 +698,7 @@ public class BikeController : MonoBehaviour
 		// is ignored so the bike is not stuck crashing again after respawn. Leaving the road
 		// always counts.
 		if (Time.time - lastCrashTime < 2f && lastCrashTime > 0f) {
-			if (Mathf.Abs(transform.position.x) < roadWidth*0.8f && !isOutOfRoad) {
+			if (Mathf.Abs(transform.position.x) < roadWidth / 2f * 0.8f && !isOutOfRoad) {
 				yield break;
 			}
 		}
@@ -812,7 +812,8 @@ public class BikeController : MonoBehaviour
             if (GUI2D.Instance.GetHUD() != null)
                 GUI2D.Instance.StartCoroutine(GUI2D.Instance.GetHUD().OnVideoCompleted());
         }
-        RoadGenerator.Instance.Pause(true);
+        if (!GameLogic.wasRevived)
+            RoadGenerator.Instance.Pause(true);
     }
 
 

@@ -198,21 +198,23 @@ public class BuffManager {
 	
 	/// <summary>
 	/// idx indexes the current offer list as returned by GetBuffs; an index outside it throws.
-	/// Payment is checked first, so a failed purchase leaves the buff inactive.
+	/// An already active buff is not charged again. Payment is checked next, so a failed purchase
+	/// leaves the buff inactive.
 	/// </summary>
 	public bool ActivateBuff(int idx) {
+		if (currentBuffs[idx].isActive) return true;
 		if (!User.ActivateBuff(currentBuffs[idx].price))
 			return false;
 			
 		currentBuffs[idx].isActive = true;
 		
 		// The police level is raised as a side effect of buying, so this must run after the run's
-		// starting level is set, or the extra levels would be lost. Checking level 3 first means
-		// buying it gives exactly two raises.
-		if (Instance.IsBuffActive(Buff.eType.policeLevelStart3)) {
+		// starting level is set, or the extra levels would be lost. Only the buff bought raises it,
+		// once: level 3 gives two raises, level 2 one.
+		if (currentBuffs[idx].type == Buff.eType.policeLevelStart3) {
 			GameLogic.Instance.IncreasePoliceLevel();
 			GameLogic.Instance.IncreasePoliceLevel();
-		} else if (Instance.IsBuffActive(Buff.eType.policeLevelStart2)) {
+		} else if (currentBuffs[idx].type == Buff.eType.policeLevelStart2) {
 			GameLogic.Instance.IncreasePoliceLevel();
 		}
 		return true;

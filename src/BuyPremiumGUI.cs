@@ -10,9 +10,11 @@ public class BuyPremiumGUI : GUI_Base {
 
 	public TextMesh txt_price;
 
+	bool noProduct;
+
 	/// <summary>
-	/// Without a Premium_NC product there is no price to show, so the popup navigates back instead
-	/// of staying open.
+	/// Without a Premium_NC product there is no price to show, so the popup navigates back at the
+	/// end of Show, once its navigation is set, instead of staying open.
 	/// </summary>
 	public void Init() {
 		IAPProduct product = null;
@@ -21,7 +23,7 @@ public class BuyPremiumGUI : GUI_Base {
 		if (product != null) {
 			txt_price.SetText(PluginManager.iap.GetIAPProduct(eIAP.Premium_NC).formattedPrice, true);
 		} else {
-			GUI2D.Instance.HandleNavigationBack(this);
+			noProduct = true;
 		}
 	}
 
@@ -54,6 +56,7 @@ public class BuyPremiumGUI : GUI_Base {
 		OnEscapePressed = OnButtonCloseIE;
 
 		yield return GUI2D.Instance.StartCoroutine(base.Show());
+		if (noProduct) GUI2D.Instance.HandleNavigationBack(this);
 	}
 
 	IEnumerator OnButtonCloseIE() 

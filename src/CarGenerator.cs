@@ -202,9 +202,9 @@ public class CarGenerator : MonoBehaviour {
 			lastDistance = 30;
 		else
 			lastDistance = MaxD * 2;
-		// The lessTraffic skill shortens the gap; a value of 0.2 leaves 80% of it.
+		// The lessTraffic skill lengthens the gap; a value of 0.2 divides it by 0.8.
 		float blevel = 1f - SkillTreeManager.Instance.GetVal(SkillTreeManager.Skill.eType.lessTraffic);
-		lastDistance *= blevel;
+		lastDistance /= blevel;
 
 		currentCars.Add (lastCar);
 		//posunkut mu trochu rychlost

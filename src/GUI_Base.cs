@@ -167,7 +167,7 @@ public class GUI_Base : MonoBehaviour
 		if (isPopup) {
 			yield return GUI2D.Instance.StartCoroutine(HidePopup());
 		} else {
-			GUI2D.Instance.StartCoroutine(AnimOut());
+			yield return GUI2D.Instance.StartCoroutine(AnimOut());
 		}
 
 		if (goBtnBlack != null) {

@@ -116,8 +116,7 @@ public class Game : MonoBehaviour {
 				User.IsPlayerFromVersion1 = false;
 				GUI2D.Instance.OpenGUI(GUI2D.eID.newversioninfo, GUI2D.eID.none, GUI2D.eID.none);
 			}
-
-			if(User.IsPlayerFromVersion3) {
+			else if(User.IsPlayerFromVersion3) {
 				User.IsPlayerFromVersion3 = false;
 				GUI2D.Instance.OpenGUI(GUI2D.eID.newversioninfo, GUI2D.eID.none, GUI2D.eID.none);
 			}  else {
@@ -386,7 +385,7 @@ public class Game : MonoBehaviour {
 		PluginManager.core.SendLocalNotification(3 * 24 * 3600, Localization.Localize("NOTI_Day2"), CoreManager.eNotificationRepeatInterval.None);
 		
 		// Day 7
-		PluginManager.core.SendLocalNotification(604400, Localization.Localize("NOTI_Day3"), CoreManager.eNotificationRepeatInterval.None);
+		PluginManager.core.SendLocalNotification(7 * 24 * 3600, Localization.Localize("NOTI_Day3"), CoreManager.eNotificationRepeatInterval.None);
 
 	}
 

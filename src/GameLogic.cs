@@ -119,9 +119,6 @@ public class GameLogic : MonoBehaviour
 
     void Update()
     {
-        if (Input.GetKey(KeyCode.A))
-            SetPoliceChase();
-
         if (comboTimer > 0)
         {
             comboTimer -= Time.deltaTime;
@@ -484,8 +481,7 @@ public class GameLogic : MonoBehaviour
             {
                 case eCarColor.red: MissionSystem.OnEvent(MissionSystem.Mission.eType.nearMissRedCars, multiplier); break;
                 case eCarColor.grey: MissionSystem.OnEvent(MissionSystem.Mission.eType.nearMissGreyCars, multiplier); break;
-                // Green cars report to the white-cars mission type.
-                case eCarColor.green: MissionSystem.OnEvent(MissionSystem.Mission.eType.nearMissWhiteCars, multiplier); break;
+                case eCarColor.white: MissionSystem.OnEvent(MissionSystem.Mission.eType.nearMissWhiteCars, multiplier); break;
                 case eCarColor.blue: MissionSystem.OnEvent(MissionSystem.Mission.eType.nearMissBlueCars, multiplier); break;
             }
         }
@@ -651,7 +647,7 @@ public class GameLogic : MonoBehaviour
         {
             // On a loss the shown winner cash is not paid, only reported.
             var bikeData = BikeDatas.GetBikeDataByID(ghost.ghostData.bike);
-            var bikeSpeed = bikeData.MaxSpeed[User.GetBikeLevel((eBike)User.SelectedBike, eUpgrade.speed)];
+            var bikeSpeed = bikeData.MaxSpeed[ghost.ghostData.upg_speed];
             var bikeSpeedMultiplier = 1f + Mathf.Max((bikeSpeed - 85) / 25, 0);
 
             var tmpGiveCash = Mathf.RoundToInt(1000f * bikeSpeedMultiplier);

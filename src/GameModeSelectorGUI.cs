@@ -242,13 +242,7 @@ public class GameModeSelectorGUI : GUI_Base
 				GUI2D.Instance.OpenGUI (GUI2D.eID.multiplayer_versus);
 			} else {
 				GUI2D.Instance.StartCoroutine (GUI2D.Instance.CloseAll (true));
-				// A mission slot passes none when it is finished or when the level has too few
-				// missions. Slot 0 is read without a count check, so every level must have at
-				// least one mission.
-				BuffManager.Instance.OnNewGame (MissionSystem.IsMissionFinished (0) ? MissionSystem.Mission.eType.none : MissionSystem.GetActualLevel ().missions [0].type,
-					(MissionSystem.IsMissionFinished (1) || MissionSystem.GetActualLevel ().missions.Count < 2) ? MissionSystem.Mission.eType.none : MissionSystem.GetActualLevel ().missions [1].type,
-					(MissionSystem.IsMissionFinished (2) || MissionSystem.GetActualLevel ().missions.Count < 3) ? MissionSystem.Mission.eType.none : MissionSystem.GetActualLevel ().missions [2].type,
-					User.GameMode, User.Cash, User.MissionLevel);
+				NewGameBuffs ();
 				Application.LoadLevel ("game");
 			}
 		} else {
@@ -256,6 +250,19 @@ public class GameModeSelectorGUI : GUI_Base
 			GUI2D.Instance.CloseGUI (this);
 			GUI2D.Instance.OpenGUI (GUI2D.eID.outofenergy);
 		}
+	}
+
+	/// <summary>
+	/// Starts the buffs of a new run, ending last run's. A mission slot passes none when it is
+	/// finished or when the level has too few missions. Slot 0 is read without a count check, so
+	/// every level must have at least one mission.
+	/// </summary>
+	public static void NewGameBuffs ()
+	{
+		BuffManager.Instance.OnNewGame (MissionSystem.IsMissionFinished (0) ? MissionSystem.Mission.eType.none : MissionSystem.GetActualLevel ().missions [0].type,
+			(MissionSystem.IsMissionFinished (1) || MissionSystem.GetActualLevel ().missions.Count < 2) ? MissionSystem.Mission.eType.none : MissionSystem.GetActualLevel ().missions [1].type,
+			(MissionSystem.IsMissionFinished (2) || MissionSystem.GetActualLevel ().missions.Count < 3) ? MissionSystem.Mission.eType.none : MissionSystem.GetActualLevel ().missions [2].type,
+			User.GameMode, User.Cash, User.MissionLevel);
 	}
 
 	private void OnButtonRanking ()
@@ -277,6 +284,7 @@ public class GameModeSelectorGUI : GUI_Base
 				PluginManager.social.Login (eSocialAdapter.GooglePlayServices);
 				return true;
 			}
+			return false;
 		} else if (User.GameMode == eGameMode.Reverse) {
 			return false;
 		}
@@ -284,8 +292,7 @@ public class GameModeSelectorGUI : GUI_Base
 		var level = MissionSystem.GetActualLevel ();
 		bool ask_user = false;
 
-		// The prompt applies only while an unfinished mission needs the opposing lane. Multiplayer
-		// that passes the online checks also reaches this test.
+		// The prompt applies only while an unfinished mission needs the opposing lane.
 		for (int i = 0; i < level.missions.Count; i++) {
 			if (level.missions [i].isOnlyOpposingLane || level.missions [i].type == MissionSystem.Mission.eType.oppositeLaneTime) {
 				if (!MissionSystem.IsMissionFinished (i)) {
@@ -320,13 +327,13 @@ public class GameModeSelectorGUI : GUI_Base
 			isPlayTapped = true;
 			SoundManager.Instance.Play2D (SoundManager.eSoundClip2D.GUI_Button_01);
 
-			// User.GameMode was just set to Reverse, so this branch cannot be Multiplayer. Unlike
-			// the Play button, this path loads the game without calling BuffManager.OnNewGame.
+			// User.GameMode was just set to Reverse, so this branch cannot be Multiplayer.
 			if (User.GameMode == eGameMode.Multiplayer) {
 				GUI2D.Instance.CloseGUI (this);
 				GUI2D.Instance.OpenGUI (GUI2D.eID.multiplayer_versus);
 			} else {
 				GUI2D.Instance.StartCoroutine (GUI2D.Instance.CloseAll (true));
+				NewGameBuffs ();
 				Application.LoadLevel ("game");
 			}
 		} else {
@@ -340,8 +347,7 @@ public class GameModeSelectorGUI : GUI_Base
 	{
 		StartCoroutine (GUI2D.Instance.CloseGameModeGUI ());
 
-		// The mode is kept as chosen. Unlike the Play button, this path skips
-		// BuffManager.OnNewGame and the sound delay.
+		// The mode is kept as chosen. Unlike the Play button, this path skips the sound delay.
 		if (User.ConsumeLives (1)) {
 
 			isPlayTapped = true;
@@ -352,6 +358,7 @@ public class GameModeSelectorGUI : GUI_Base
 				GUI2D.Instance.OpenGUI (GUI2D.eID.multiplayer_versus);
 			} else {
 				GUI2D.Instance.StartCoroutine (GUI2D.Instance.CloseAll (true));
+				NewGameBuffs ();
 				Application.LoadLevel ("game");
 			}
 		} else {

@@ -216,11 +216,10 @@ public class GarageCamera : MonoBehaviour
 		// The 2D UI camera is hidden during the purchase animation and restored when it ends; a
 		// click stops the animation early in Update.
 		GUI2D.Instance.GetComponent<Camera>().enabled = false;
-		float len = anim.clip.length;
 		
 		anim.Play();
 		
-		yield return new WaitForSeconds( len );
+		while (anim.isPlaying) yield return null;
 		
 		anim.Stop();
 		

@@ -156,6 +156,7 @@ public TextMesh txt_weekendSaleRemainingTime;
 			// Default: compare enums
 			return x.BikeType.CompareTo (y.BikeType);
 		});
+		_selectedBikeIdx = -1;
 
 		User.SelectedBike = (int)BikeDatas.datas [SelectedBike].BikeType;
 
@@ -481,7 +482,7 @@ public TextMesh txt_weekendSaleRemainingTime;
                 User.IsGCZRewarded = true;
                 PluginManager.analytics.TrackEvent(eEvent.CrossPromo_GCZ_clicked, false);
 
-                Application.OpenURL("https://play.google.com/store/apps/details?id=");
+                Application.OpenURL("https://play.google.com/store/apps/details?id=com.dorlevio.gcz");
             }
             else if (GUI2D.Instance.tappedObject == btn_crossPromoTurbo_download)
             {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using UniversalMotorbikeRacing;
@@ -135,9 +136,9 @@ public class GhostData
             gd.upg_speed = int.Parse(fields[1]);
             gd.upg_handling = int.Parse(fields[2]);
             gd.upg_brake = int.Parse(fields[3]);
-            gd.effectiveSpeed = float.Parse(fields[4]);
+            gd.effectiveSpeed = float.Parse(fields[4], CultureInfo.InvariantCulture);
             gd.randomSeed = int.Parse(fields[5]);
-            gd.finishTime = float.Parse(fields[6]);
+            gd.finishTime = float.Parse(fields[6], CultureInfo.InvariantCulture);
             GhostData.ghostDatas.Add(gd);
             bikeIdx++;
         }
@@ -155,16 +156,16 @@ public class GhostData
             {
                 string[] values = points[i].Split(valueSeparators);
                 Vector2 pos = new Vector2();
-                pos.x = float.Parse(values[0]);
-                pos.y = float.Parse(values[1]);
+                pos.x = float.Parse(values[0], CultureInfo.InvariantCulture);
+                pos.y = float.Parse(values[1], CultureInfo.InvariantCulture);
                 Vector3 rot = new Vector3();
                 // Points with only x and y leave the rotation at zero; any other count besides 5
                 // is treated the same way.
                 if (values.Length == 5)
                 {
-                    rot.x = float.Parse(values[2]);
-                    rot.y = float.Parse(values[3]);
-                    rot.z = float.Parse(values[4]);
+                    rot.x = float.Parse(values[2], CultureInfo.InvariantCulture);
+                    rot.y = float.Parse(values[3], CultureInfo.InvariantCulture);
+                    rot.z = float.Parse(values[4], CultureInfo.InvariantCulture);
                 }
                 BikePosition bikePosition = new BikePosition(pos, rot);
                 GhostData.ghostDatas[pathIdx].bps.Add(bikePosition);
@@ -182,14 +183,14 @@ public class GhostData
             BikePosition bp = gd.bps[i];
             // Each value keeps one decimal; "#.0" writes zero as ".0", which the loader parses
             // back to 0.
-            string point = string.Concat(bp.pos.x.ToString("#.0"), "#", bp.pos.y.ToString("#.0"), "#", bp.ang.x.ToString("#.0"), "#", bp.ang.y.ToString("#.0"), "#", bp.ang.z.ToString("#.0"));
+            string point = string.Concat(bp.pos.x.ToString("#.0", CultureInfo.InvariantCulture), "#", bp.pos.y.ToString("#.0", CultureInfo.InvariantCulture), "#", bp.ang.x.ToString("#.0", CultureInfo.InvariantCulture), "#", bp.ang.y.ToString("#.0", CultureInfo.InvariantCulture), "#", bp.ang.z.ToString("#.0", CultureInfo.InvariantCulture));
             pathData = string.Concat(pathData, point);
             if (i < gd.bps.Count - 1)
             {
                 pathData = string.Concat(pathData, ";");
             }
         }
-        string bikeData = string.Concat(((int)gd.bike).ToString(), "_", gd.upg_speed.ToString(), "_", gd.upg_handling.ToString(), "_", gd.upg_brake.ToString(), "_", gd.effectiveSpeed.ToString(), "_", gd.randomSeed.ToString(), "_", gd.finishTime.ToString());
+        string bikeData = string.Concat(((int)gd.bike).ToString(), "_", gd.upg_speed.ToString(), "_", gd.upg_handling.ToString(), "_", gd.upg_brake.ToString(), "_", gd.effectiveSpeed.ToString(CultureInfo.InvariantCulture), "_", gd.randomSeed.ToString(), "_", gd.finishTime.ToString(CultureInfo.InvariantCulture));
         // The file is chosen by the run's own seed, so a run lands with others of the same track.
         string path = string.Concat(GhostData.file, gd.randomSeed, ".txt");
         StreamWriter streamWriter;

@@ -48,7 +48,7 @@ public class MissionElement : MonoBehaviour {
 	
 	/// <summary>
 	/// isCompletedNow marks a completion that happened in this match. Only that case plays the
-	/// effect and pays the skill-tree reward, so a mission that was already completed pays nothing.
+	/// effect; the skill-tree reward is paid by MissionSystem when the mission completes.
 	/// </summary>
 	public void SetToAfterMatch(MissionSystem.Mission mission, float progress, bool isCompleted, bool isCompletedNow)
 	{
@@ -72,12 +72,6 @@ public class MissionElement : MonoBehaviour {
 		
 		// The skip button is hidden for the placeholder nomission type.
 		btn_skip.gameObject.SetActive(mission.type != MissionSystem.Mission.eType.nomission);
-		
-		if(isCompleted && isCompletedNow)
-		{
-			// reward from skill tree //
-			User.EarnCash((int)SkillTreeManager.Instance.GetVal(SkillTreeManager.Skill.eType.missionCompleteCashReward));
-		}
 	}
 	
 	public void PlayEffect()

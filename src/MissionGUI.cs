@@ -193,7 +193,7 @@ public class MissionGUI : GUI_Base
                                 level.missions[i].paramReach,
                                 level.missions[i].paramReach ));
 
-                        missions[i].SetToAfterMatch(level.missions[i], 1, true, false);
+                        missions[i].SetToAfterMatch(level.missions[i], level.missions[i].paramReach, true, false);
                     }
                         
                 }
@@ -333,10 +333,10 @@ public class MissionGUI : GUI_Base
                                     delegate
                                     {
                                         GUI2D.Instance.CloseGUI(this);
-                                        // The shop returns to the results screen or to the HUD,
-                                        // matching where this screen was opened from.
+                                        // The shop returns to the results screen or to the mission
+                                        // list, matching where this screen was opened from.
                                         GUI2D.Instance.OpenGUI(GUI2D.eID.shop,
-                                            (continueToMenu == GUI2D.eID.results) ? GUI2D.eID.results : GUI2D.eID.hud,
+                                            (continueToMenu == GUI2D.eID.results) ? GUI2D.eID.results : GUI2D.eID.mission,
                                             GUI2D.eID.none);
                                     },
                                     null ));

@@ -47,12 +47,10 @@ public class MissionLevelUpGUI : GUI_Base
 
         txt_level.text = (missionLevelProgress + 1) + string.Empty;
 
-        // Always shows "+3" for energy, while the basic tier grants 1 or 2 lives, because int
-        // Random.Range excludes the upper bound.
         txt_energyReward.SetText("+3", true);
 
         txt_cashReward.SetText("$" + Util.FormatCash(missionLevel.cashReward), true);
-        txt_cashRewardFB.SetText("+$" + Util.FormatCash(missionLevel.cashReward), true);
+        txt_cashRewardFB.SetText("+$" + Util.FormatCash(missionLevel.cashReward / 2), true);
         txt_skillPointReward.SetText("+" + missionLevel.skillPointReward, true);
 
         txt_cashRewardPremium.SetText("$" + Util.FormatCash(missionLevel.cashRewardPremium), true);
@@ -73,7 +71,7 @@ public class MissionLevelUpGUI : GUI_Base
         {
             goPremiumRewardSelected.SetActive(false);
             goBasicRewardSelected.SetActive(true);
-            User.AddLives(Random.Range(1, 3), true);
+            User.AddLives(3, true);
             User.EarnCash(missionLevel.cashReward);
             SkillTreeManager.skillPointsAvailable += missionLevel.skillPointReward;
         }
@@ -84,9 +82,9 @@ public class MissionLevelUpGUI : GUI_Base
     void OnShared(eSocialAdapter adapter)
     {
         // Sharing pays half the basic cash reward, with integer division, whatever tier the player
-        // has; the FB label shows the full amount.
+        // has, as the FB label shows.
         User.EarnCash(missionLevel.cashReward / 2);
-        GUI2D.Instance.HandleNavigationBack(this);
+        GUI2D.Instance.HandleNavigationNext(this);
     }
 
     protected override void Update()

@@ -78,10 +78,7 @@ public class MultiplayerVersusGUI : GUI_Base {
 
 		GUI2D.Instance.StartCoroutine(GUI2D.Instance.CloseAll(true));
 		// As the mode selector does for the other modes: last run's buffs end here.
-		BuffManager.Instance.OnNewGame(MissionSystem.IsMissionFinished(0) ? MissionSystem.Mission.eType.none : MissionSystem.GetActualLevel().missions[0].type,
-			(MissionSystem.IsMissionFinished(1) || MissionSystem.GetActualLevel().missions.Count < 2) ? MissionSystem.Mission.eType.none : MissionSystem.GetActualLevel().missions[1].type,
-			(MissionSystem.IsMissionFinished(2) || MissionSystem.GetActualLevel().missions.Count < 3) ? MissionSystem.Mission.eType.none : MissionSystem.GetActualLevel().missions[2].type,
-			User.GameMode, User.Cash, User.MissionLevel);
+		GameModeSelectorGUI.NewGameBuffs();
 		Application.LoadLevel("game");
 	}
 

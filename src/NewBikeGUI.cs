@@ -72,8 +72,7 @@ public class NewBikeGUI : GUI_Base
 
 	IEnumerator	OnButtonSkipIE()
 	{
-		// The shine plays on the buy button even though skip was tapped.
-		GUI2D.Instance.PlayFX_YellowButtonShine( btn_buy );
+		GUI2D.Instance.PlayFX_YellowButtonShine( btn_skip );
 		
 		SoundManager.Instance.Play2D( SoundManager.eSoundClip2D.GUI_Button_02 );
 

@@ -539,12 +539,11 @@ public class ResultsGUI : GUI_Base
         Dictionary<string, string> analPars = new Dictionary<string, string>();
         PluginManager.analytics.TrackEvent(eEvent.VideoWatched_DoubleCash, analPars);
 
-        // The run's cash is credited once more here, giving the doubled total. The local and
-        // stored values are then doubled for display.
+        // The run's cash is credited once more here, giving the doubled total. Only the local
+        // value is doubled for display; a later Init doubles the stored one via isCashDoubled.
         User.EarnCash(cash);
 
         cash = cash * 2;
-        GameLogic.Instance.resultData.cash = GameLogic.Instance.resultData.cash*2;
 
         txt_cash.SetText("$" + Util.FormatCash (cash));
         isCashDoubled = true;

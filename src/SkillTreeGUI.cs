@@ -155,7 +155,7 @@ public class SkillTreeGUI : GUI_Base
     public IEnumerator Show()
     {
         Dictionary<string, string> analPars = new Dictionary<string, string>();
-        PluginManager.analytics.TrackEvent(eEvent.Opened_PremiumMembership, analPars);
+        PluginManager.analytics.TrackEvent(eEvent.Opened_SkillTree, analPars);
 
         // Escape behaves like the close button.
         OnEscapePressed = OnButtonCloseIE;

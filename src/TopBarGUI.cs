@@ -102,7 +102,7 @@ public class TopBarGUI : GUI_Base {
 	private	IEnumerator OnButtonOptionsIE () {
 		// Tapping the button of the screen already open does nothing, so it isn't closed and
 		// reopened.
-		if (activeGUIID == GUI2D.eID.options) {
+		if (GUI2D.Instance.guis.Exists(g => g is OptionsGUI)) {
 			yield break;
 		}
 		
@@ -116,7 +116,7 @@ public class TopBarGUI : GUI_Base {
 	}
 	
 	private	IEnumerator OnButtonMoreCashIE () {
-		if (activeGUIID == GUI2D.eID.shop) {
+		if (GUI2D.Instance.guis.Exists(g => g is ShopGUI)) {
 			yield break;
 		}
 		
@@ -128,7 +128,7 @@ public class TopBarGUI : GUI_Base {
 	}
 	
 	private	IEnumerator OnButtonSkillsIE () {
-		if (activeGUIID == GUI2D.eID.skilltree) {
+		if (GUI2D.Instance.guis.Exists(g => g is SkillTreeGUI)) {
 			yield break;
 		}
 		

@@ -55,6 +55,7 @@ namespace UnityEngine {
 			s_PendingDestroy.Clear();
 			s_TimedDestroy.Clear();
 			s_SceneNames.Clear();
+			ClearOverlaps();
 			s_SceneBuilds.Clear();
 			s_Resources.Clear();
 			s_TemplateFields.Clear();
@@ -147,7 +148,7 @@ namespace UnityEngine {
 
 		// ---------- frames ----------
 
-		/// <summary>One frame: Start, Update, coroutines, LateUpdate, end-of-frame coroutines, destruction, pending scene load.</summary>
+		/// <summary>One frame: Start, Update, coroutines, trigger messages, LateUpdate, end-of-frame coroutines, destruction, pending scene load.</summary>
 		public static void Step() {
 			Time.Advance(FixedStep);
 			BeginInputFrame();
@@ -167,6 +168,7 @@ namespace UnityEngine {
 				if (!mb.m_Destroyed && mb.m_OnState && mb.m_Started) Call(mb, "Update");
 			}
 			RunCoroutines(false);
+			UpdateTriggers();
 			foreach (MonoBehaviour mb in Behaviours()) {
 				if (!mb.m_Destroyed && mb.m_OnState && mb.m_Started) Call(mb, "LateUpdate");
 			}
@@ -694,6 +696,8 @@ namespace UnityEngine {
 			}
 			if (typeof(Component).IsAssignableFrom(ft)) {
 				if (ft.IsAbstract || ft == typeof(Component) || ft == typeof(Behaviour) || ft == typeof(MonoBehaviour)) return null;
+				// A field of the owner's own game type links two objects at run time; no scene sets it.
+				if (!IsEngineType(ft) && ft.IsInstanceOfType(owner)) return null;
 				if (!template && !IsEngineType(ft) && !owner.m_GameObject.IsTemplate) {
 					foreach (Component c in s_Components) {
 						if (!c.m_Destroyed && ft.IsInstanceOfType(c) && !c.m_GameObject.IsTemplate) return c;

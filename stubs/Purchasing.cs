@@ -238,7 +238,18 @@ namespace UnityEngine.Purchasing {
 					all[i].receipt = receipt;
 			}
 			var controller = new StandInStoreController(listener, new ProductCollection(all));
-			listener.OnInitialized(controller, controller);
+			// The store answers on a later frame, as a real store does.
+			GameObject go = new GameObject("StandInStore");
+			go.AddComponent<StoreAnswer>().StartCoroutine(Answer(go, () => listener.OnInitialized(controller, controller)));
+		}
+
+		static IEnumerator Answer(GameObject go, Action answer) {
+			yield return null;
+			UnityEngine.Object.Destroy(go);
+			answer();
+		}
+
+		class StoreAnswer : MonoBehaviour {
 		}
 
 		// A price from the id's characters, from $0.99 to $9.99, the same on every run.

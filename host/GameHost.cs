@@ -43,7 +43,7 @@ public static class GameHost {
 
 	static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
-	/// <summary>The active object NAME on the topmost open screen, else on the top bar, else anywhere;
+	/// <summary>The active object NAME on the topmost open screen, else on the top bar, else outside the screens;
 	/// waits up to 5 s for a screen that is still coming in.</summary>
 	public static Transform Target(string name) {
 		Transform t = null;
@@ -65,7 +65,7 @@ public static class GameHost {
 			}
 		}
 		GameObject g = EngineHost.Find(name);
-		return g == null ? null : g.transform;
+		return g == null || g.transform.root.GetComponent<GUI_Base>() != null ? null : g.transform;
 	}
 
 	static Transform FindActive(Transform root, string name) {
@@ -88,6 +88,8 @@ public static class GameHost {
 		EngineHost.SetMouse(p, false);
 		EngineHost.Step();
 		EngineHost.ClearHits();
+		// A player's next tap comes after the screens have moved.
+		EngineHost.Run(1f);
 	}
 
 	public static void Hold(string name, int frames) {

@@ -55,7 +55,7 @@ public static class Scenes {
 		}
 		pool.carTypes = types.ToArray();
 		List<CarGenerator> lanes = new List<CarGenerator>();
-		foreach (float x in new[] { -6.5f, -2.2f, 2.2f, 6.5f }) {
+		foreach (float x in new[] { -6f, -2f, 2f, 6f }) {
 			CarGenerator g = new GameObject("Lane " + x).AddComponent<CarGenerator>();
 			g.transform.position = new Vector3(x, 0, 0);
 			g.pool = pool;
@@ -125,7 +125,10 @@ public static class Scenes {
 		}
 		EngineHost.FillPlaceholders(gui.gameObject);
 		foreach (FieldInfo f in typeof(GUI2D).GetFields())
-			if (f.Name.StartsWith("p_") && f.GetValue(gui) is Component c) ButtonFaces(c.transform);
+			if (f.Name.StartsWith("p_") && f.GetValue(gui) is Component c) {
+				EngineHost.FillPlaceholders(c.gameObject);
+				ButtonFaces(c.transform);
+			}
 	}
 
 	/// <summary>Each button has its collider and its face as first child, where the tap effect is placed.</summary>

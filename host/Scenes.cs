@@ -69,7 +69,12 @@ public static class Scenes {
 		GameObject barrier = EngineHost.CreateTemplate("Roadblock");
 		barrier.layer = LayerMask.NameToLayer("Traffic");
 		barrier.AddComponent<Barrier>();
-		barrier.AddComponent<BoxCollider>().size = new Vector3(18.5f, 2f, 2f);
+		// Police cars across the road, leaving a gap in the middle to ride through.
+		foreach (float x in new[] { -5.5f, 5.5f }) {
+			BoxCollider side = barrier.AddComponent<BoxCollider>();
+			side.center = new Vector3(x, 0, 0);
+			side.size = new Vector3(7.5f, 2f, 2f);
+		}
 		bg.barrierpool.barrierTypes = new[] { barrier };
 	}
 
@@ -88,6 +93,13 @@ public static class Scenes {
 			sm.l_sounds.Add(new AudioClip { name = c.ToString() });
 		GameObject motor = EngineHost.CreateTemplate(SoundManager.eSoundClip3D.fx_motor.ToString());
 		sm.l_sounds3D.Add(motor.AddComponent<AudioSource>());
+		// The music and ambient tracks, looping.
+		foreach (string f in new[] { "menuMusic", "gameMusic", "ambient", "ambientStorm" }) {
+			AudioSource track = Child(sm.transform, f).AddComponent<AudioSource>();
+			track.clip = new AudioClip { name = f };
+			track.loop = true;
+			typeof(SoundManager).GetField(f).SetValue(sm, track);
+		}
 
 		Localization loc = new GameObject("Localization").AddComponent<Localization>();
 		for (Language.eLanguage l = Language.eLanguage.English; l < Language.eLanguage.MAX; l++)
@@ -118,6 +130,8 @@ public static class Scenes {
 		Arr(gui.p_ResultsGUI, "upgradeTutorialIcons", 3);
 		foreach (string f in new[] { "btn_buyPack", "txt_pack_value", "txt_pack_price" }) Arr(gui.p_ShopGUI, f, ShopGUI.iapPackValues.Count);
 		Arr(gui.p_GameModeGUI, "goTypes", 2);
+		foreach (GameObject g in new[] { gui.p_Hud.goMultiPlayerFinished, gui.p_ResultsGUI.go_best_distance, gui.p_ResultsGUI.go_best_score })
+			g.AddComponent<Animation>();
 		foreach (SkillTreeManager.Skill s in SkillTreeManager.allSkillz) {
 			SkillCard card = Child(gui.p_skillTreeGUI.transform, "card_" + s.type).AddComponent<SkillCard>();
 			card.type = s.type;

@@ -462,6 +462,8 @@ public class BikeController : MonoBehaviour
 
 	void UpdateControl()
 	{
+		KeyboardControl();
+
 		// Tilt input is read only in the last second of the countdown and after it; AnimateBike
 		// still zeroes the steering pose until the countdown reaches 0.
 		if (counter < 1f) {

@@ -132,6 +132,8 @@ public static class Scenes {
 		Arr(gui.p_GameModeGUI, "goTypes", 2);
 		foreach (GameObject g in new[] { gui.p_Hud.goMultiPlayerFinished, gui.p_ResultsGUI.go_best_distance, gui.p_ResultsGUI.go_best_score })
 			g.AddComponent<Animation>();
+		// The starter pack popup is hidden until the garage offers it.
+		gui.p_GarageGUI.goStarterPack.SetActive(false);
 		foreach (SkillTreeManager.Skill s in SkillTreeManager.allSkillz) {
 			SkillCard card = Child(gui.p_skillTreeGUI.transform, "card_" + s.type).AddComponent<SkillCard>();
 			card.type = s.type;

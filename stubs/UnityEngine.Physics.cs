@@ -36,7 +36,7 @@ namespace UnityEngine {
 			if (!to.m_GameObject.m_Destroyed && to.m_GameObject.activeInHierarchy) SendMessage(to.m_GameObject, message, other);
 		}
 
-		/// <summary>Compares this frame's box overlaps with the last frame's: new pairs get OnTriggerEnter, ended ones (or a side gone or off) OnTriggerExit.</summary>
+		/// <summary>Compares this frame's box overlaps with the last frame's: new pairs get OnTriggerEnter, pairs that moved apart OnTriggerExit.</summary>
 		static void UpdateTriggers() {
 			List<BoxCollider> boxes = new List<BoxCollider>();
 			foreach (Component c in s_Components) {
@@ -65,6 +65,8 @@ namespace UnityEngine {
 			s_Overlaps.Clear();
 			foreach (KeyValuePair<long, Collider[]> p in now) s_Overlaps[p.Key] = p.Value;
 			foreach (Collider[] pair in ended) {
+				// As in the engine, a collider switched off, deactivated or destroyed sends no exit.
+				if (!Live(pair[0]) || !Live(pair[1])) continue;
 				SendTrigger(pair[0], pair[1], "OnTriggerExit");
 				SendTrigger(pair[1], pair[0], "OnTriggerExit");
 			}

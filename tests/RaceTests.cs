@@ -14,6 +14,7 @@ public class RaceTests : GameTest {
 
 	static BikeController Bike { get { return BikeController.Instance; } }
 
+	/// <summary>No traffic from here on (until a roadblock lets it flow again).</summary>
 	static void QuietRoad() {
 		Bike.GetCarPool().DeSpawnAll();
 		foreach (CarGenerator g in Object.FindObjectsOfType<CarGenerator>()) g.PauseEmitCars(true);
@@ -118,6 +119,7 @@ public class RaceTests : GameTest {
 		EnterRace();
 		Run("wait 5", "hold btnTurnLeft 120", "wait 5");
 		Assert.Null(Screen<MissionGUI>());
+		Assert.Equal(1, Bike.reviveCount);
 		Assert.False(Bike.IsCrashed());
 		Assert.Equal(0, User.Cash);
 	}

@@ -27,6 +27,8 @@ public class SystemTests : GameTest {
 		Assert.True(EngineHost.RunUntil(() => Screen<MissionGUI>() != null, 10));
 	}
 
+	static BikeController Bike { get { return BikeController.Instance; } }
+
 	static string Leaderboard(eLeaderboard l) { return PlatformData.Leaderboards[(int)l]; }
 
 	[Fact]
@@ -45,8 +47,8 @@ public class SystemTests : GameTest {
 	public void FullEnergyOrPremiumGetsOnlyTheReminders() {
 		StartOn(() => EngineHost.Platform = RuntimePlatform.Android);
 		Run("leave", "return");
-		User.HasPremiumIAP = true;
 		User.ConsumeLives(2);
+		User.HasPremiumIAP = true;
 		Run("leave");
 		Assert.Equal(new long[] { 24 * 3600, 3 * 24 * 3600, 7 * 24 * 3600 }, EtceteraAndroid.scheduledNotifications.Select(n => n.secondsFromNow));
 	}
@@ -103,7 +105,7 @@ public class SystemTests : GameTest {
 	public void NoAdsShowsNoInterstitialAtModeSelectOrResults() {
 		User.HasNoAdsIAP = true;
 		StartInGarage();
-		User.PlayCount = 6;
+		User.PlayCount = 7;
 		User.ControlType = eControlType.TouchOneSide;
 		User.MissionLevel = 4;
 		GameLogic.PossibleAdCount = 1;
@@ -128,8 +130,6 @@ public class SystemTests : GameTest {
 		Assert.True(PlayGameServices.submittedScores[Leaderboard(eLeaderboard.MaxCombo)] >= 3);
 		Assert.Contains(PlatformData.Achievements[(int)eAchievement.Combo3], PlayGameServices.unlockedAchievements);
 	}
-
-	static BikeController Bike { get { return BikeController.Instance; } }
 
 	[Fact]
 	public void RaceStartReachesTheAnalyticsOfAndroid() {
@@ -168,11 +168,20 @@ public class SystemTests : GameTest {
 
 	[Fact]
 	public void GaragePromoPopupLeadsToTheStore() {
-		StartOn(() => EngineHost.DeviceManufacturer = "samsung");
-		GUI2D.crossPromoGameID = 2;
-		Run("tap btn_ok", "tap btn_bike1", "tap btn_select", "wait 1", "tap btn_moregames", "tap btn_crossPromoTurbo_download");
+		StartOn(() => {
+			EngineHost.DeviceManufacturer = "samsung";
+			EngineHost.InstalledPackages.AddRange(new[] { "com.oblabex.gczturbo", "com.dorlevio.gcz" });
+		});
 		Assert.True(GUI2D.isSamsungDevice);
-		Assert.Contains("network_id=3317", EngineHost.OpenedUrls.Single());
+		GUI2D.crossPromoGameID = 1;
+		Run("tap btn_ok", "tap btn_bike1", "tap btn_select");
+		GameObject popup = Screen<GarageGUI>().goCrossPromoGCZ;
+		if (popup.activeSelf) Run("tap btn_crossPromoGCZ_close");
+		Run("tap btn_moregames");
+		Assert.True(popup.activeSelf);
+		Run("tap btn_crossPromoGCZ_download");
+		Assert.True(User.IsGCZRewarded);
+		Assert.EndsWith("id=com.dorlevio.gcz", EngineHost.OpenedUrls.Single());
 	}
 
 	[Fact]

@@ -4,8 +4,7 @@ using Brirario.IAP;
 
 /// <summary>
 /// Singleton in the main scene holding the plugin services. The services are made on first use
-/// for the running platform and live on across scene loads; ResetServices drops them so the next use
-/// makes them anew.
+/// for the running platform and live on across scene loads.
 /// </summary>
 public class PluginManager : MonoBehaviour
 {
@@ -55,18 +54,6 @@ public class PluginManager : MonoBehaviour
 		_ads.Init();
 		_social.Init();
 		_analytics.Init();
-	}
-
-	public static void ResetServices() {
-		isSetup = false;
-		_core = null;
-		_ads = null;
-		_iap = null;
-		_social = null;
-		_analytics = null;
-		OnConnectionOpened = null;
-		OnApplicationFocusEvent = null;
-		OnApplicationPauseEvent = null;
 	}
 
 	void Awake() {

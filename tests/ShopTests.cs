@@ -53,7 +53,6 @@ public class ShopTests : GameTest {
 		Run("tap btn_buyNoAds", "wait 1");
 		EngineHost.SetPersistentDataPath(Path.Combine(Path.GetTempPath(), "game-tests-reinstall-" + Environment.ProcessId + "-" + Guid.NewGuid().ToString("N")));
 		User.LoadData();
-		PluginManager.ResetServices();
 		Assert.False(User.HasNoAdsIAP);
 		Start();
 		Assert.True(User.HasNoAdsIAP);

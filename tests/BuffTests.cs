@@ -13,7 +13,7 @@ public class BuffTests : GameTest {
 	public void BuffIsChargedOnceAndNotWithoutCash() {
 		StartInGarage();
 		User.MissionLevel = 4;
-		Race.Enter();
+		EnterRace();
 		BuffManager.Buff buff = BuffManager.Instance.GetBuffs()[0];
 		Run("tap btn_buffs_0");
 		Assert.False(buff.isActive);
@@ -30,7 +30,7 @@ public class BuffTests : GameTest {
 		MissionSystem.missionParams[1] = MissionSystem.GetActualLevel().missions[1].paramReach;
 		MissionSystem.missionParams[2] = MissionSystem.GetActualLevel().missions[2].paramReach;
 		User.EarnCash(5000);
-		Race.Enter("btn_police");
+		EnterRace("btn_police");
 		int i = BuffManager.Instance.GetBuffs().FindIndex(b => b.type == B.policeLevelStart2 || b.type == B.policeLevelStart3);
 		int raise = BuffManager.Instance.GetBuffs()[i].type == B.policeLevelStart3 ? 2 : 1;
 		Run("tap btn_buffs_" + i, "tap btn_buffs_" + i);

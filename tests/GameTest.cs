@@ -68,6 +68,16 @@ public abstract class GameTest {
 
 	protected static T Screen<T>() where T : GUI_Base { return GUI2D.Instance.guis.OfType<T>().LastOrDefault(); }
 
+	/// <summary>From the garage through the missions and the mode select into a race; on the first play
+	/// the control is chosen. Returns with the countdown running.</summary>
+	protected static void EnterRace(string modeButton = "btn_oneWay", string controlButton = "btn_controlTouch") {
+		bool first = User.PlayCount == 0;
+		Run("tap btn_play", "wait 1", "tap btn_next", "wait 1", "tap " + modeButton, "tap btn_play", "wait 1");
+		if (Screen<GameModeGUI>() != null) Run("tap btn_no", "wait 1");
+		if (first) Run("tap " + controlButton, "tap btn_selectControl");
+		Assert.NotNull(BikeController.Instance);
+	}
+
 	/// <summary>A profile that has chosen its starter bike and sits in the garage.</summary>
 	protected static void StartInGarage() {
 		Start();

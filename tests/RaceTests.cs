@@ -2,16 +2,6 @@ using UnityEngine;
 using Xunit;
 
 public class RaceTests : GameTest {
-	/// <summary>From the garage through the missions and the mode select into a race; on the first play
-	/// the touch control is chosen. Returns with the countdown running.</summary>
-	static void EnterRace(string modeButton = "btn_oneWay", string controlButton = "btn_controlTouch") {
-		bool first = User.PlayCount == 0;
-		Run("tap btn_play", "wait 1", "tap btn_next", "wait 1", "tap " + modeButton, "tap btn_play", "wait 1");
-		if (Screen<GameModeGUI>() != null) Run("tap btn_no", "wait 1");
-		if (first) Run("tap " + controlButton, "tap btn_selectControl");
-		Assert.NotNull(BikeController.Instance);
-	}
-
 	static BikeController Bike { get { return BikeController.Instance; } }
 
 	/// <summary>No traffic from here on (until a roadblock lets it flow again).</summary>

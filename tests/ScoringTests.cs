@@ -1,30 +1,20 @@
 using Xunit;
 using S = SkillTreeManager.Skill.eType;
 
-static class Race {
-	/// <summary>From the garage through the missions and the mode select (mode button) into a race, taking the
-	/// touch control on this first play; returns as the bike sets off.</summary>
-	public static void Enter(string modeButton = "btn_oneWay") {
-		foreach (string c in new[] { "tap btn_play", "wait 1", "tap btn_next", "wait 1", "tap " + modeButton, "tap btn_play", "wait 1", "tap btn_controlTouch", "tap btn_selectControl" })
-			GameHost.Run(c);
-		Assert.NotNull(GameLogic.Instance);
-	}
-
+public class ScoringTests : GameTest {
 	/// <summary>Near misses as the bike's near-miss zones report them, at top speed.</summary>
-	public static void NearMisses(int count) {
+	static void NearMisses(int count) {
 		BikeController.Instance.currentSpeed = BikeController.Instance.maxSpeed;
 		for (int i = 0; i < count; i++)
 			GameLogic.Instance.OnNearMiss(eCarType.bus, eCarColor.grey);
 	}
-}
 
-public class ScoringTests : GameTest {
 	[Fact]
 	public void OnlyNearMissesAtSpeedBuildTheCombo() {
 		StartInGarage();
 		User.MissionLevel = 5;
-		Race.Enter();
-		Race.NearMisses(2);
+		EnterRace();
+		NearMisses(2);
 		BikeController.Instance.currentSpeed = BikeController.Instance.maxSpeed * 0.5f;
 		GameLogic.Instance.OnNearMiss(eCarType.bus, eCarColor.grey);
 		Run("wait 0.1");
@@ -37,8 +27,8 @@ public class ScoringTests : GameTest {
 		StartInGarage();
 		User.MissionLevel = 7;
 		int score = MissionSystem.GetActualLevel().missions.FindIndex(m => m.type == MissionSystem.Mission.eType.score);
-		Race.Enter();
-		Race.NearMisses(3);
+		EnterRace();
+		NearMisses(3);
 		Run("tap btnPause");
 		float before = MissionSystem.missionParams[score];
 		Run("wait 6");
@@ -50,8 +40,8 @@ public class ScoringTests : GameTest {
 		StartInGarage();
 		User.MissionLevel = 4;
 		User.HasDoubleCashIAP = true;
-		Race.Enter();
-		Race.NearMisses(3);
+		EnterRace();
+		NearMisses(3);
 		BikeController.Instance.StartCoroutine(GameLogic.Instance.OnDie("Car"));
 		Run("wait 5");
 		Assert.Equal((int)(3 * 10 * 0.75f) * 2, User.Cash);

@@ -16,12 +16,6 @@ public class SystemTests : GameTest {
 		EngineHost.Step(5);
 	}
 
-	static void EnterRace() {
-		Run("tap btn_play", "wait 1", "tap btn_next", "wait 1", "tap btn_oneWay", "tap btn_play", "wait 1");
-		if (Screen<GameModeGUI>() != null) Run("tap btn_no", "wait 1");
-		if (Screen<HUD>().hudState == 4) Run("tap btn_controlTouch", "tap btn_selectControl");
-	}
-
 	static void RideOffTheRoad() {
 		Run("wait 5", "hold btnTurnLeft 120");
 		Assert.True(EngineHost.RunUntil(() => Screen<MissionGUI>() != null, 10));

@@ -246,12 +246,11 @@ public static class MissionSystem {
 	}
 
 	/// <summary>
-	/// Runs on every scene load; levels are the same each time and saved progress is kept.
+	/// Runs on every scene load; the levels (the same on every start) are built only the first time
+	/// and saved progress is kept.
 	/// </summary>
 	public static void GenerateNewLevels() {
-		levels.Clear();
-		for (int i = 0; i <= 100; i++)
-			levels.Add(GenerateLevel(i));
+		GetLevel(100);
 		Load();
 	}
 

@@ -76,7 +76,11 @@ namespace UnityEngine {
 
 		static void Set(string key, char type, string value) {
 			if (s_Dir == null) _ = DataPath;
-			s_Values[key] = new KeyValuePair<char, string>(type, value);
+			KeyValuePair<char, string> v = new KeyValuePair<char, string>(type, value);
+			KeyValuePair<char, string> old;
+			// The file already holds an unchanged value.
+			if (s_Values.TryGetValue(key, out old) && old.Equals(v)) return;
+			s_Values[key] = v;
 			Write();
 		}
 

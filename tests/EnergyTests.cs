@@ -20,7 +20,7 @@ public class EnergyTests : GameTest {
 		long ticks = long.Parse(PlayerPrefs.GetString("LivesTime"), CultureInfo.InvariantCulture);
 		ticks -= TimeSpan.FromSeconds(2.5 * User.LIVES_RECHARGE_TIME).Ticks;
 		PlayerPrefs.SetString("LivesTime", ticks.ToString(CultureInfo.InvariantCulture));
-		Relaunch.Run();
+		Relaunch();
 		Assert.Equal(4, User.Lives);
 		Assert.InRange(User.GetRechargeCountdown(), 0.5f * User.LIVES_RECHARGE_TIME - 5, 0.5f * User.LIVES_RECHARGE_TIME);
 	}

@@ -19,6 +19,11 @@ public abstract class GameTest {
 
 	protected GameTest() {
 		if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
+		RestoreStatics();
+	}
+
+	/// <summary>The statics as a new process has them, on this test's persistentDataPath.</summary>
+	static void RestoreStatics() {
 		EngineHost.SetPersistentDataPath(dataPath);
 		if (first == null) {
 			Type[] types = typeof(Game).Assembly.GetTypes().Concat(typeof(EngineHost).Assembly.GetTypes().Where(t => sdkNamespaces.Contains(t.Namespace)))
@@ -63,6 +68,13 @@ public abstract class GameTest {
 
 	/// <summary>Scene 1 up and its first frames run, as the start does.</summary>
 	protected static void Start() { GameHost.Start(); }
+
+	/// <summary>A new process on the saved data of this test's profile: the statics as at launch, then the start.</summary>
+	protected static void Relaunch() {
+		RestoreStatics();
+		User.LoadData();
+		Start();
+	}
 
 	protected static void Run(params string[] commands) { foreach (string c in commands) GameHost.Run(c); }
 

@@ -1,23 +1,6 @@
 using System;
-using System.IO;
-using UnityEngine;
 using Xunit;
 using M = MissionSystem.Mission;
-
-/// <summary>A new process on the saved data of this test's profile: the statics as at launch, then the start.</summary>
-static class Relaunch {
-	class Fresh : GameTest { }
-
-	public static void Run() {
-		string dir = Application.persistentDataPath, file = Path.Combine(dir, "PlayerPrefs.txt");
-		string saved = File.ReadAllText(file);
-		new Fresh();
-		File.WriteAllText(file, saved);
-		EngineHost.SetPersistentDataPath(dir);
-		User.LoadData();
-		GameHost.Start();
-	}
-}
 
 public class MissionTests : GameTest {
 	/// <summary>Makes the first level holding a mission that matches the current one; returns that mission's index.</summary>
@@ -145,7 +128,7 @@ public class MissionTests : GameTest {
 		MissionSystem.OnEvent(M.eType.nearMissCars, 99);
 		MissionSystem.OnMatchFinished();
 		MissionSystem.OnMatchFinished();
-		Relaunch.Run();
+		Relaunch();
 		MissionSystem.OnMatchFinished();
 		Assert.Equal(50, User.Cash);
 	}
@@ -156,7 +139,7 @@ public class MissionTests : GameTest {
 		User.MissionLevel = 1;
 		MissionSystem.OnEvent(MissionSystem.GetActualLevel().missions[2].type, 2);
 		MissionSystem.OnMatchFinished();
-		Relaunch.Run();
+		Relaunch();
 		Assert.Equal(1, User.MissionLevel);
 		Assert.Equal(new float[] { 0, 0, 2 }, MissionSystem.missionParams);
 	}

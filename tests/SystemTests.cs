@@ -55,8 +55,7 @@ public class SystemTests : GameTest {
 		RideOffTheRoad();
 		int cash = User.Cash, best = User.BestScore;
 		Assert.True(cash > 0);
-		User.LoadData();
-		Start();
+		Relaunch();
 		Assert.Equal(cash, User.Cash);
 		Assert.Equal(best, User.BestScore);
 		Assert.Equal(User.MAX_LIVES - 1, User.Lives);

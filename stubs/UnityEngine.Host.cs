@@ -101,7 +101,6 @@ namespace UnityEngine {
 			Application.s_LoadedLevel = index;
 			string n;
 			Application.s_LoadedLevelName = s_SceneNames.TryGetValue(index, out n) ? n : "";
-			Time.s_LevelLoadTime = Time.time;
 			Action build;
 			if (!s_SceneBuilds.TryGetValue(index, out build)) {
 				Debug.LogError("Scene " + index + " is not registered");
@@ -254,13 +253,6 @@ namespace UnityEngine {
 			GameObject go = new GameObject(name);
 			go.m_Template = true;
 			return go;
-		}
-
-		/// <summary>Makes an object a template (detached to the root, outside the scene).</summary>
-		public static void MarkTemplate(GameObject go) {
-			if (!ReferenceEquals(go.m_Transform.m_Parent, null)) go.m_Transform.SetParent(null, false);
-			go.m_Template = true;
-			Refresh(go);
 		}
 
 		/// <summary>Marks a field (by declaring type and field name) as a prefab: its placeholder is a template.</summary>
@@ -768,17 +760,11 @@ namespace UnityEngine {
 
 	public static class Time {
 		static double s_Time, s_Realtime;
-		internal static float s_LevelLoadTime;
 
 		public static float timeScale = 1f;
-		public static float fixedDeltaTime = 0.02f;
 		public static float deltaTime { get { return EngineHost.FixedStep * timeScale; } }
-		public static float unscaledDeltaTime { get { return EngineHost.FixedStep; } }
-		public static float smoothDeltaTime { get { return deltaTime; } }
 		public static float time { get { return (float)s_Time; } }
-		public static float unscaledTime { get { return (float)s_Realtime; } }
 		public static float realtimeSinceStartup { get { return (float)s_Realtime; } }
-		public static float timeSinceLevelLoad { get { return time - s_LevelLoadTime; } }
 		public static int frameCount { get; private set; }
 
 		internal static void Advance(float step) {
@@ -790,7 +776,6 @@ namespace UnityEngine {
 		internal static void Reset() {
 			s_Time = 0;
 			s_Realtime = 0;
-			s_LevelLoadTime = 0f;
 			frameCount = 0;
 			timeScale = 1f;
 		}
@@ -804,16 +789,9 @@ namespace UnityEngine {
 		public static NetworkReachability internetReachability { get { return EngineHost.InternetReachability; } }
 		public static SystemLanguage systemLanguage { get { return EngineHost.SystemLanguage; } }
 		public static string identifier { get { return EngineHost.Identifier; } }
-		public static string bundleIdentifier { get { return EngineHost.Identifier; } }
 		public static string persistentDataPath { get { return PlayerPrefs.DataPath; } }
 		public static bool isPlaying { get { return true; } }
-		public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
-		public static bool isEditor {
-			get { return platform == RuntimePlatform.LinuxEditor || platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor; }
-		}
 		public static int targetFrameRate { get; set; } = -1;
-		public static bool runInBackground { get; set; }
-		public static string version { get; set; } = "1.0";
 		public static int loadedLevel { get { return s_LoadedLevel; } }
 		public static string loadedLevelName { get { return s_LoadedLevelName; } }
 

@@ -85,7 +85,6 @@ namespace UnityEngine {
 		internal static HashSet<KeyCode> s_Keys = new HashSet<KeyCode>();
 		static HashSet<KeyCode> s_PrevKeys = new HashSet<KeyCode>();
 		static HashSet<KeyCode> s_KeysDown = new HashSet<KeyCode>();
-		static HashSet<KeyCode> s_KeysUp = new HashSet<KeyCode>();
 		internal static Vector2[] s_TouchPositions = new Vector2[0];
 		static Touch[] s_Touches = new Touch[0];
 		internal static Vector3 s_Acceleration;
@@ -98,10 +97,6 @@ namespace UnityEngine {
 
 		public static Touch GetTouch(int index) {
 			return s_Touches[index];
-		}
-
-		public static bool GetMouseButton(int button) {
-			return s_Prev[button];
 		}
 
 		public static bool GetMouseButtonDown(int button) {
@@ -120,10 +115,6 @@ namespace UnityEngine {
 			return s_KeysDown.Contains(key);
 		}
 
-		public static bool GetKeyUp(KeyCode key) {
-			return s_KeysUp.Contains(key);
-		}
-
 		internal static void BeginFrame() {
 			for (int i = 0; i < s_Buttons.Length; i++) {
 				s_Down[i] = s_Buttons[i] && !s_Prev[i];
@@ -131,9 +122,7 @@ namespace UnityEngine {
 				s_Prev[i] = s_Buttons[i];
 			}
 			s_KeysDown.Clear();
-			s_KeysUp.Clear();
 			foreach (KeyCode k in s_Keys) if (!s_PrevKeys.Contains(k)) s_KeysDown.Add(k);
-			foreach (KeyCode k in s_PrevKeys) if (!s_Keys.Contains(k)) s_KeysUp.Add(k);
 			s_PrevKeys = new HashSet<KeyCode>(s_Keys);
 			Touch[] old = s_Touches;
 			s_Touches = new Touch[s_TouchPositions.Length];
@@ -160,7 +149,6 @@ namespace UnityEngine {
 			s_Keys.Clear();
 			s_PrevKeys.Clear();
 			s_KeysDown.Clear();
-			s_KeysUp.Clear();
 			s_TouchPositions = new Vector2[0];
 			s_Touches = new Touch[0];
 			s_Acceleration = new Vector3(0f, 0f, 0f);

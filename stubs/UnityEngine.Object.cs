@@ -137,10 +137,6 @@ namespace UnityEngine {
 			EngineHost.Refresh(this);
 		}
 
-		public bool CompareTag(string t) {
-			return tag == t;
-		}
-
 		public Component GetComponent(Type type) {
 			foreach (Component c in m_Components) {
 				if (!c.m_Destroyed && type.IsInstanceOfType(c)) return c;
@@ -153,11 +149,6 @@ namespace UnityEngine {
 				if (!c.m_Destroyed && c is T) return (T)(object)c;
 			}
 			return default(T);
-		}
-
-		public T GetComponentInChildren<T>() {
-			T[] all = GetComponentsInChildren<T>(false);
-			return all.Length > 0 ? all[0] : default(T);
 		}
 
 		public T[] GetComponentsInChildren<T>() {
@@ -214,20 +205,12 @@ namespace UnityEngine {
 		public Transform transform { get { return ReferenceEquals(m_GameObject, null) ? null : m_GameObject.m_Transform; } }
 		public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
 
-		public bool CompareTag(string t) {
-			return m_GameObject.tag == t;
-		}
-
 		public Component GetComponent(Type type) {
 			return m_GameObject.GetComponent(type);
 		}
 
 		public T GetComponent<T>() {
 			return m_GameObject.GetComponent<T>();
-		}
-
-		public T GetComponentInChildren<T>() {
-			return m_GameObject.GetComponentInChildren<T>();
 		}
 
 		public T[] GetComponentsInChildren<T>() {

@@ -44,7 +44,7 @@ public static class GameHost {
 	static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
 	/// <summary>The active object NAME on the topmost open screen, else on the top bar, else outside the screens;
-	/// waits up to 5 s for a screen that is still coming in.</summary>
+	/// PARENT/NAME is the active object NAME under the object PARENT. Waits up to 5 s for a screen that is still coming in.</summary>
 	public static Transform Target(string name) {
 		Transform t = null;
 		EngineHost.RunUntil(() => (t = Find(name)) != null, 5f);
@@ -53,6 +53,11 @@ public static class GameHost {
 	}
 
 	static Transform Find(string name) {
+		int slash = name.LastIndexOf('/');
+		if (slash >= 0) {
+			Transform parent = Find(name.Substring(0, slash));
+			return parent == null ? null : FindActive(parent, name.Substring(slash + 1));
+		}
 		GUI2D gui = GUI2D.Instance;
 		if (gui != null) {
 			for (int i = gui.guis.Count - 1; i >= 0; i--) {

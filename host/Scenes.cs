@@ -145,6 +145,46 @@ public static class Scenes {
 				EngineHost.FillPlaceholders(c.gameObject);
 				ButtonFaces(c.transform);
 			}
+		Containers(gui);
+		foreach (TextMesh l in new[] { gui.p_TopBarGUI.lbl_moreCash, gui.p_TopBarGUI.lbl_levelTitle }) l.gameObject.AddComponent<GUI_TextMesh>();
+	}
+
+	/// <summary>Each button inside the container its screen shows and hides it with.</summary>
+	static void Containers(GUI2D gui) {
+		GarageGUI garage = gui.p_GarageGUI;
+		Inside(garage, "goBuyBike", "btn_buyBike");
+		Inside(garage, "goLockedBike", "btn_earlyUnlockBike");
+		Inside(garage, "goPremiumBike", "btn_buyPremiumBike");
+		Inside(garage, "goBikeColors", "btnBikeColors");
+		Inside(garage, "goCrossPromoGCZ", "btn_crossPromoGCZ_download", "btn_crossPromoGCZ_close");
+		Inside(garage, "goCrossPromoTurbo", "btn_crossPromoTurbo_download", "btn_crossPromoTurbo_close");
+		Inside(garage, "goStarterPack", "btnStarterPackBuy", "btnStarterPackClose");
+		Inside(garage, "goWeekendSaleBtn", "btnWeekendSale");
+		Inside(garage, "goWeekendSalePopup", "btnWeekendSaleBuy1", "btnWeekendSaleBuy2", "btnWeekendSaleClose");
+		foreach (MissionElement m in gui.p_MissionGUI.missions) Inside(m, "goInProgress", "btn_skip", "txt_skip_price");
+		HUD hud = gui.p_Hud;
+		Inside(hud, "goHUD", "btnPause", "btnTurnLeft", "btnTurnRight", "btnBrake", "btnNitro", "btnAcceleration");
+		Inside(hud, "goReviveForVideo", "btnReviveVideo", "btnReviveBackgroundVideo");
+		Inside(hud, "goReviveForCash", "btnReviveCash", "btnReviveBackgroundCash");
+		Inside(hud, "goControlSelect", "btn_controlTouch", "btn_controlTouch2", "btn_controlTilt", "btn_controlTouchManual", "btn_controlTiltManual", "btn_selectControl");
+		Inside(hud, "goTutorialBrake", "btnTutorialBrakeOk");
+		Inside(hud, "goTutorialWheelie", "btnTutorialWheelieOk");
+		Inside(hud, "goTutorialManual", "btnTutorialManualOk");
+		Inside(hud, "goBuffs", "btn_buffs");
+		Inside(hud, "goMultiPlayer", "btnMultiplayerExit");
+		Inside(gui.p_ResultsGUI, "bikeUpgradeTutorial", "btnBikeUpgradeTutorial", "upgradeTutorialIcons");
+		Inside(gui.p_skillTreeGUI, "go_tutorial", "btn_closetutorial");
+		foreach (MultiplayerPlayerInfoGUI p in new[] { gui.p_MultiplayerResultsGUI.playerInfo1, gui.p_MultiplayerResultsGUI.playerInfo2 })
+			Inside(p, "go_loser", "btn_loser_video");
+	}
+
+	/// <summary>Moves the objects of the fields (or of each element of a list field) of owner into its container field.</summary>
+	static void Inside(Component owner, string container, params string[] fields) {
+		Transform box = ((GameObject)owner.GetType().GetField(container).GetValue(owner)).transform;
+		foreach (string f in fields) {
+			object v = owner.GetType().GetField(f).GetValue(owner);
+			foreach (Component c in v as IList ?? new[] { v }) c.transform.SetParent(box, false);
+		}
 	}
 
 	/// <summary>Each button has its collider and its face as first child, where the tap effect is placed.</summary>

@@ -46,6 +46,8 @@ public class GarageTests : GameTest {
 		User.EarnCash(16000);
 		Run("tap btn_nextBike");
 		Assert.False(User.IsBikeUnlocked(eBike.Indian));
+		Run("tap btn_buyBike");
+		Assert.False(User.IsBikeOwned(eBike.Indian));
 		Run("tap btn_earlyUnlockBike", "wait 3");
 		Assert.True(User.IsBikeOwned(eBike.Indian));
 		Assert.Equal(0, User.Cash);
@@ -105,11 +107,16 @@ public class GarageTests : GameTest {
 		StartInGarage();
 		int price = MissionSystem.GetSkipPrice(User.MissionLevel);
 		User.EarnCash(price);
-		Run("tap btn_play", "wait 2", "tap btn_skip");
+		Run("tap btn_play", "wait 2", "tap missions_1/btn_skip");
 		Assert.NotNull(Screen<YesNoGUI>());
 		Run("tap btn_ok", "wait 1");
-		Assert.True(MissionSystem.IsMissionFinished(0));
+		Assert.True(MissionSystem.IsMissionFinished(1));
+		Assert.False(MissionSystem.IsMissionFinished(0));
 		Assert.Equal(0, User.Cash);
+		User.EarnCash(price);
+		Run("tap missions_1/btn_skip");
+		Assert.Null(Screen<YesNoGUI>());
+		Assert.Equal(price, User.Cash);
 	}
 
 	[Fact]

@@ -81,6 +81,7 @@ public class MenuTests : GameTest {
 		Run("tap btn_options", "wait 1", "tap btn_language");
 		Assert.Equal(Language.eLanguage.German, Localization.Instance.CurrentLanguageId);
 		Assert.Equal((int)Language.eLanguage.German, PlayerPrefs.GetInt("Lang"));
+		Assert.Equal(Localization.GetLangName(Language.eLanguage.German), Screen<OptionsGUI>().txt_language.text);
 		Run("tap btn_language");
 		Assert.Equal(Language.eLanguage.English, Localization.Instance.CurrentLanguageId);
 	}

@@ -81,7 +81,9 @@ public class RaceTests : GameTest {
 		User.EarnCash(1000);
 		EnterRace();
 		EngineHost.InternetReachability = NetworkReachability.NotReachable;
-		Run("wait 5", "hold btnTurnLeft 120", "wait 1.5", "tap btnReviveCash", "wait 1");
+		Run("wait 5", "tap btnReviveCash");
+		Assert.Equal(1000, User.Cash);
+		Run("hold btnTurnLeft 120", "wait 1.5", "tap btnReviveCash", "wait 1");
 		Assert.Equal(1000 - GameLogic.REVIVE_CASH_COST[0], User.Cash);
 		Assert.Equal(1, Screen<HUD>().hudState);
 		float z = Bike.GetDistance();

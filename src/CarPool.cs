@@ -89,6 +89,9 @@ public class CarPool : MonoBehaviour {
 	public Car Spawn()
 	{
 		Car c =null;
+		// An empty pool gives null in every mode; callers must handle a null result.
+		if(deactivedCars.Count == 0)
+			return null;
 		if (User.GameMode == eGameMode.Police) {
 			// Every Nth spawn, N taken from policeDensity for the current level and clamped to the
 			// last entry, tries to pick an inactive police car.
@@ -121,9 +124,6 @@ public class CarPool : MonoBehaviour {
 				cop++;
 			}
 		} else {
-			// Only non-Police modes check for an empty pool; callers must handle a null result.
-			if(deactivedCars.Count == 0)
-				return null;
 			c = deactivedCars[(int)GameLogic.Instance.zzRandom.Range(0,deactivedCars.Count)];
 		}
 		c.gameObject.SetActive(true); 

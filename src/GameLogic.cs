@@ -126,7 +126,7 @@ public class GameLogic : MonoBehaviour
             {
                 comboTimer = 0;
                 // A combo pays out only once its timer runs out. Until then comboScore and
-                // comboMult build up, so a death mid-combo leaves the pending combo unscored.
+                // comboMult build up, so a run that ends mid-combo leaves the pending combo unscored.
                 var tmpAdd = comboScore * comboMult;
                 // The mission receives the amount before the extraScore skill bonus, while score
                 // gets it after.
@@ -501,6 +501,8 @@ public class GameLogic : MonoBehaviour
         // result-screen work for a death that was undone.
         if (wasRevived)
             yield break;
+        // The run has ended: a combo still pending is not scored.
+        comboTimer = 0;
 
         User.SetBestScore((int)score);
         User.SetBestDistance((int)distance);

@@ -61,6 +61,18 @@ public class RaceTests : GameTest {
 	}
 
 	[Fact]
+	public void PoliceChaseRidesOnWithTheTrafficPoolEmpty() {
+		StartInGarage();
+		User.MissionLevel = 7;
+		EnterRace("btn_police");
+		Run("wait 5");
+		while (Bike.GetCarPool().Spawn() != null) { }
+		Run("wait 5");
+		Assert.Empty(EngineHost.Errors);
+		Assert.Equal(Util.FormatFloat((int)Bike.GetDistance() / 1000f) + " km", Screen<HUD>().txt_distance.text);
+	}
+
+	[Fact]
 	public void RidingOffTheRoadEndsTheRacePaysCashAndShowsTheMissionResults() {
 		StartInGarage();
 		User.MissionLevel = 4;

@@ -36,6 +36,21 @@ public class ScoringTests : GameTest {
 	}
 
 	[Fact]
+	public void AComboPendingWhenTheRunEndsIsNotScored() {
+		StartInGarage();
+		User.MissionLevel = 7;
+		int score = MissionSystem.GetActualLevel().missions.FindIndex(m => m.type == MissionSystem.Mission.eType.score);
+		EnterRace();
+		NearMisses(3);
+		GameLogic.Instance.StartCoroutine(GameLogic.Instance.OnDie("Car"));
+		Run("wait 3");
+		Assert.NotNull(Screen<MissionGUI>());
+		float after = MissionSystem.missionParams[score];
+		Run("wait 5");
+		Assert.Equal(after, MissionSystem.missionParams[score]);
+	}
+
+	[Fact]
 	public void DeathPaysComboCashDoubledByDoubleCash() {
 		StartInGarage();
 		User.MissionLevel = 4;

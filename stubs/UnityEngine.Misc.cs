@@ -193,6 +193,11 @@ namespace UnityEngine {
 
 		public WWW(string url, WWWForm form) {
 			this.url = url;
+			if (url.StartsWith(CrossPromoService.Address)) {
+				m_Text = CrossPromoService.Answer(form == null ? new List<KeyValuePair<string, string>>() : form.m_Fields);
+				m_Done = true;
+				return;
+			}
 			Task.Run(async () => {
 				try {
 					HttpResponseMessage r = form == null ? await s_Client.GetAsync(url) : await s_Client.PostAsync(url, new FormUrlEncodedContent(form.m_Fields));

@@ -163,10 +163,9 @@ public class SystemTests : GameTest {
 	public void GaragePromoPopupLeadsToTheStore() {
 		StartOn(() => {
 			EngineHost.DeviceManufacturer = "samsung";
-			EngineHost.InstalledPackages.AddRange(new[] { "com.oblabex.gczturbo", "com.dorlevio.gcz" });
+			EngineHost.InstalledPackages.Add("com.oblabex.gczturbo");
 		});
 		Assert.True(GUI2D.isSamsungDevice);
-		GUI2D.crossPromoGameID = 1;
 		Run("tap btn_ok", "tap btn_bike1", "tap btn_select");
 		GameObject popup = Screen<GarageGUI>().goCrossPromoGCZ;
 		if (popup.activeSelf) Run("tap btn_crossPromoGCZ_close");

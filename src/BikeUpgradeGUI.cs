@@ -20,14 +20,16 @@ public class BikeUpgradeGUI : MonoBehaviour {
 	const int MAX_LEVEL = 4;
 
 	public void RefreshGUI(BikeData data) {
-		Refresh(data.BikeType, eUpgrade.speed, txt_level_Speed, txt_price_Speed);
-		Refresh(data.BikeType, eUpgrade.handling, txt_level_Handling, txt_price_Handling);
-		Refresh(data.BikeType, eUpgrade.brake, txt_level_Fuel, txt_price_Fuel);
+		Refresh(data.BikeType, eUpgrade.speed, btn_upgradeBike_Speed, txt_level_Speed, txt_price_Speed);
+		Refresh(data.BikeType, eUpgrade.handling, btn_upgradeBike_Handling, txt_level_Handling, txt_price_Handling);
+		Refresh(data.BikeType, eUpgrade.brake, btn_upgradeBike_Fuel, txt_level_Fuel, txt_price_Fuel);
 	}
 
-	void Refresh(eBike bike, eUpgrade upgrade, TextMesh txtLevel, TextMesh txtPrice) {
+	void Refresh(eBike bike, eUpgrade upgrade, Transform btn, TextMesh txtLevel, TextMesh txtPrice) {
 		int level = User.GetBikeLevel(bike, upgrade);
 		txtLevel.SetText(level + "/" + MAX_LEVEL);
 		txtPrice.SetText(level >= MAX_LEVEL ? "MAX" : "$" + Util.FormatCash(User.GetUpgradePrice(bike, level + 1)));
+		// At the maximum there is nothing left to buy, so the button is off.
+		btn.gameObject.SetActive(level < MAX_LEVEL);
 	}
 }

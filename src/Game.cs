@@ -96,6 +96,8 @@ public class Game : MonoBehaviour {
 	}
 	void OnDestroy() {
 		PluginManager.iap.OnPurchaseSuccess -= OnPurchaseSuccess;
+		PluginManager.iap.OnPurchaseFailed -= OnPurchaseFailed;
+		PluginManager.iap.OnProductsArrived -= OnProductsArrived;
 		PluginManager.ads.OnVideoFinished -= OnVideoCompleted;
 		PluginManager.ads.OnVideoCancelled -= OnVideoCancelled;
 		PluginManager.social.OnShared -= OnShareSuccess;
@@ -240,6 +242,8 @@ public class Game : MonoBehaviour {
 			User.AddLives(User.WeekendOffer_GetOffer1Energy(), false);
 			User.WeekendOffer_SetPurchased();
 			User.SaveData();
+			if(GUI2D.Instance.garageGUI != null)
+				GUI2D.Instance.garageGUI.OnWeekendOfferPurchased();
 			PluginManager.analytics.TrackEvent(eEvent.WeekendSale_Purchased1, false);
 			break;
 		case eIAP.SpecialOffer2_C:
@@ -248,6 +252,8 @@ public class Game : MonoBehaviour {
 			User.AddLives(User.WeekendOffer_GetOffer2Energy(), false);
 			User.WeekendOffer_SetPurchased();
 			User.SaveData();
+			if(GUI2D.Instance.garageGUI != null)
+				GUI2D.Instance.garageGUI.OnWeekendOfferPurchased();
 			PluginManager.analytics.TrackEvent(eEvent.WeekendSale_Purchased2, false);
 			break;
 		}

@@ -251,7 +251,11 @@ public class ShopGUI : GUI_Base
 	IEnumerator OnButtonBackIE()
 	{
 		SoundManager.Instance.Play2D(SoundManager.eSoundClip2D.GUI_Button_02);
-		GUI2D.Instance.HandleNavigationBack(this);
+		// The garage lives in scene 1, so from another scene it is reached by loading that scene.
+		if (backToMenu == GUI2D.eID.garage && Application.loadedLevel != 1)
+			Application.LoadLevel(1);
+		else
+			GUI2D.Instance.HandleNavigationBack(this);
 		yield break;
 	}
 

@@ -382,7 +382,7 @@ public static class User {
 	#region Starter pack
 	// Offered from the 5th play, once, for STARTER_PACK_HOURS from activation; ends when its bike is owned.
 	public static bool IsStarterPackActive() {
-		return starterPackTime != DateTime.MinValue && DateTime.Now < starterPackTime.AddHours(STARTER_PACK_HOURS);
+		return !IsBikeOwned(eBike.KiwiNinja) && starterPackTime != DateTime.MinValue && DateTime.Now < starterPackTime.AddHours(STARTER_PACK_HOURS);
 	}
 
 	public static void ActivateStarterPack() {

@@ -96,6 +96,21 @@ public class ShopTests : GameTest {
 		Assert.Equal(3000, User.Cash);
 	}
 
+	[Fact]
+	public void ShopOpenedFromTheResultsForAnUpgradeGoesBackToTheGarage() {
+		StartInGarage();
+		User.MissionLevel = 4;
+		EnterRace();
+		Run("wait 5", "hold btnTurnLeft 120");
+		Assert.True(EngineHost.RunUntil(() => Screen<MissionGUI>() != null, 10));
+		Run("wait 4", "tap btn_next", "wait 1", "tap btn_upgradeBike_Speed", "tap btn_ok", "wait 1");
+		Assert.NotNull(Screen<ShopGUI>());
+		Run("tap btn_back", "wait 2");
+		Assert.Equal("main", Application.loadedLevelName);
+		Assert.NotNull(Screen<GarageGUI>());
+		Assert.Empty(EngineHost.Errors);
+	}
+
 	static void ReopenGarage() {
 		Run("tap btn_play", "wait 1", "tap btn_back", "wait 1");
 		Assert.NotNull(Screen<GarageGUI>());
@@ -113,6 +128,8 @@ public class ShopTests : GameTest {
 		Run("tap btnStarterPackShow", "tap btnStarterPackBuy", "wait 1");
 		Assert.True(User.IsBikeOwned(eBike.KiwiNinja));
 		Assert.Equal(100000, User.Cash);
+		ReopenGarage();
+		Assert.False(Screen<GarageGUI>().btnStarterPackShow.gameObject.activeSelf);
 	}
 
 	[Fact]

@@ -90,6 +90,12 @@ public abstract class GameTest {
 		Assert.NotNull(BikeController.Instance);
 	}
 
+	/// <summary>In a race: steered off the road until the mission results show.</summary>
+	protected static void RideOffTheRoad() {
+		Run("wait 5", "hold btnTurnLeft 120");
+		Assert.True(EngineHost.RunUntil(() => Screen<MissionGUI>() != null, 10));
+	}
+
 	/// <summary>A profile that has chosen its starter bike and sits in the garage.</summary>
 	protected static void StartInGarage() {
 		Start();

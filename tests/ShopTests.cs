@@ -101,8 +101,7 @@ public class ShopTests : GameTest {
 		StartInGarage();
 		User.MissionLevel = 4;
 		EnterRace();
-		Run("wait 5", "hold btnTurnLeft 120");
-		Assert.True(EngineHost.RunUntil(() => Screen<MissionGUI>() != null, 10));
+		RideOffTheRoad();
 		Run("wait 4", "tap btn_next", "wait 1", "tap btn_upgradeBike_Speed", "tap btn_ok", "wait 1");
 		Assert.NotNull(Screen<ShopGUI>());
 		Run("tap btn_back", "wait 2");

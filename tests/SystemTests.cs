@@ -16,11 +16,6 @@ public class SystemTests : GameTest {
 		EngineHost.Step(5);
 	}
 
-	static void RideOffTheRoad() {
-		Run("wait 5", "hold btnTurnLeft 120");
-		Assert.True(EngineHost.RunUntil(() => Screen<MissionGUI>() != null, 10));
-	}
-
 	static BikeController Bike { get { return BikeController.Instance; } }
 
 	static string Leaderboard(eLeaderboard l) { return PlatformData.Leaderboards[(int)l]; }

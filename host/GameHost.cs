@@ -9,9 +9,11 @@ public static class GameHost {
 	static bool quit;
 	static readonly Vector2 touchBase = new Vector2(100, 100);
 
-	/// <summary>Fresh engine state, the scenes registered, scene 1 loaded and its first frames run.</summary>
+	/// <summary>Fresh engine state (as on Android when GAME_PLATFORM is Android), the scenes registered,
+	/// scene 1 loaded and its first frames run.</summary>
 	public static void Start() {
 		EngineHost.Reset();
+		if (Environment.GetEnvironmentVariable("GAME_PLATFORM") == "Android") EngineHost.Platform = RuntimePlatform.Android;
 		quit = false;
 		Scenes.Register();
 		EngineHost.LoadScene((int)eScene.main);

@@ -19,9 +19,8 @@ public class CoreAdapterGP : ICoreAdapter
 		// Cancel notifications whose ids were stored in an earlier session.
 		ClearLocalNotifications();
 		GPGManager.loadSnapshotSucceededEvent+=(GPGSnapshot data) => {
-			// The snapshot is read as ASCII. Characters outside ASCII are saved as '?', so they do
-			// not survive a round trip.
-			cloudData = Encoding.ASCII.GetString(data.snapshotData);
+			// The snapshot is read as UTF-8, as SaveCloudData writes it.
+			cloudData = Encoding.UTF8.GetString(data.snapshotData);
 			if(PluginManager.core.OnCloudDataArrived != null)
 				PluginManager.core.OnCloudDataArrived(cloudData);
 
@@ -79,7 +78,7 @@ public class CoreAdapterGP : ICoreAdapter
 	public override void SaveCloudData(string data)
 	{
 		if(PlayGameServices.isSignedIn())
-			PlayGameServices.saveSnapshot("saveData", true, Encoding.ASCII.GetBytes(data), "Save Data", GPGSnapshotConflictPolicy.MostRecentlyModified, 0, -1);
+			PlayGameServices.saveSnapshot("saveData", true, Encoding.UTF8.GetBytes(data), "Save Data", GPGSnapshotConflictPolicy.MostRecentlyModified, 0, -1);
 	}
 	
 	public override void SendLocalNotification(float seconds,string message, CoreManager.eNotificationRepeatInterval repeat){
@@ -107,6 +106,7 @@ public class CoreAdapterGP : ICoreAdapter
 			}
 		}
 		// Reset the stored list so the same ids are not cancelled again.
+		notifIds.Clear();
 		PlayerPrefs.SetString("LN",string.Empty);
 	}
 

@@ -23,9 +23,10 @@ public class SocialAdapterFacebook : ISocialAdapter
     public override void Init()
     {
         // When offline, Init is deferred to the next connection-opened event and retried from
-        // there.
+        // there. The handler is removed first so that repeated calls do not add it again.
         if (Application.internetReachability == NetworkReachability.NotReachable || initied)
         {
+            PluginManager.OnConnectionOpened -= Init;
             PluginManager.OnConnectionOpened += Init;
             return;
         }

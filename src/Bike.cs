@@ -255,8 +255,7 @@ public class Bike : MonoBehaviour
 			tmp.x = camStartRotation.x + maxBikeAngles.x * -wheely * 0.8f;
 			Camera.main.transform.localEulerAngles = tmp;
 
-			// Cockpit mode uses cockpit without a null check.
-			cockpit.SetWheel( turn );
+			if( cockpit != null ) cockpit.SetWheel( turn );
 		}
 
 		if( User.CameraMode == 1 && tps != null )

@@ -63,8 +63,7 @@ public class BarrierGenerator : MonoBehaviour
         }
 		else if( state == 1 && carpool.GetActiveCars().Count <= 0 )
         {
-            // The spawn distance argument is not used; the roadblock is always placed 200 ahead of
-            // the bike.
+            // The roadblock is placed ShowDistance ahead of the bike.
             SpawnNewBarrier(BikeController.Instance.transform.position.z + ShowDistance);
             RemoveDistance = lastBarrier.GetComponent<Barrier>().length + 40;
 
@@ -122,7 +121,7 @@ public class BarrierGenerator : MonoBehaviour
     public void SpawnNewBarrier(float distance)
     {
         lastBarrier = Spawn();
-        lastBarrier.transform.position = new Vector3(0, 0, BikeController.Instance.transform.position.z + 200);
+        lastBarrier.transform.position = new Vector3(0, 0, distance);
     }
 
     GameObject Spawn()

@@ -199,6 +199,7 @@ public class GameLogic : MonoBehaviour
     {
         score = 0;
         distance = 0;
+        distance_clean = 0;
         comboMult = 0;
         comboScore = 0;
         comboTimer = 0;
@@ -206,6 +207,7 @@ public class GameLogic : MonoBehaviour
         sumWheelyTime = 0;
         maxCombo = 0;
         time = 0;
+        policeLevel = 0;
 
         isTrafficJam = false;
 

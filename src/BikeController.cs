@@ -612,7 +612,7 @@ public class BikeController : MonoBehaviour
 		camCurrentPos.y = camStartPos.y + wheelyBlend * cameraWheelyY - Mathf.Abs(camCurrentPos.x)*0.1f;
 		camCurrentPos.z = camStartPos.z + wheelyBlend * cameraWheelyZ - Mathf.Abs(camCurrentPos.x)*0.1f;
 
-		bike.cockpit.UpdateCock(RPM, currentSpeed, Gear);
+		if (bike.cockpit != null) bike.cockpit.UpdateCock(RPM, currentSpeed, Gear);
 
 		if (GUI2D.Instance.GetHUD() != null) GUI2D.Instance.GetHUD().UpdateSpeed(Mathf.RoundToInt(currentSpeed), Mathf.RoundToInt(maxSpeed));
 

@@ -27,6 +27,17 @@ public class RaceTests : GameTest {
 	}
 
 	[Fact]
+	public void ABikeWithoutACockpitSteersInCockpitView() {
+		StartInGarage();
+		User.MissionLevel = 4;
+		EnterRace();
+		Bike.bike.cockpit = null;
+		Run("wait 5", "hold btnTurnLeft 20");
+		Assert.Empty(EngineHost.Errors);
+		Assert.True(Bike.transform.position.x < -1f);
+	}
+
+	[Fact]
 	public void ArrowKeysSteerAndBrake() {
 		StartInGarage();
 		User.MissionLevel = 4;

@@ -268,8 +268,12 @@ public TextMesh txt_weekendSaleRemainingTime;
 
 	public void OnProductsArrived ()
 	{
-		txt_weekendSalePrice1.SetText (PluginManager.iap.GetIAPProduct (eIAP.SpecialOffer1_C).formattedPrice);
-		txt_weekendSalePrice2.SetText (PluginManager.iap.GetIAPProduct (eIAP.SpecialOffer2_C).formattedPrice);
+		if (PluginManager.iap.GetIAPProduct (eIAP.SpecialOffer1_C) != null) {
+			txt_weekendSalePrice1.SetText (PluginManager.iap.GetIAPProduct (eIAP.SpecialOffer1_C).formattedPrice);
+		}
+		if (PluginManager.iap.GetIAPProduct (eIAP.SpecialOffer2_C) != null) {
+			txt_weekendSalePrice2.SetText (PluginManager.iap.GetIAPProduct (eIAP.SpecialOffer2_C).formattedPrice);
+		}
 		txt_starterPackPrice.SetText (User.GetStarterPackPriceString ());
 	}
 

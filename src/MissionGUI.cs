@@ -193,7 +193,7 @@ public class MissionGUI : GUI_Base
                                 level.missions[i].paramReach,
                                 level.missions[i].paramReach ));
 
-                        missions[i].SetToAfterMatch(level.missions[i], level.missions[i].paramReach, true, false);
+                        missions[i].SetToAfterMatch(level.missions[i], level.missions[i].paramReach, true, true);
                     }
                         
                 }
@@ -317,8 +317,8 @@ public class MissionGUI : GUI_Base
                                 if (GUI2D.Instance.GetHUD() == null)
                                     MissionSystem.OnMatchFinished();
 
-                                // On a level-up the effect is skipped because Actualize closes
-                                // this screen.
+                                // On a level-up the effect is left to Actualize, which plays it
+                                // before it closes this screen.
                                 if (!MissionSystem.needToHandleLevelUp)
                                     missions[idx].PlayEffect();
 

@@ -71,7 +71,7 @@ public class MissionLevelUpGUI : GUI_Base
         {
             goPremiumRewardSelected.SetActive(false);
             goBasicRewardSelected.SetActive(true);
-            User.AddLives(3, true);
+            User.AddLives(3, false);
             User.EarnCash(missionLevel.cashReward);
             SkillTreeManager.skillPointsAvailable += missionLevel.skillPointReward;
         }

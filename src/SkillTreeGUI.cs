@@ -66,12 +66,10 @@ public class SkillTreeGUI : GUI_Base
         {
             if (GUI2D.Instance.tappedObject == btn_close)
             {
-                SoundManager.Instance.Play2D(SoundManager.eSoundClip2D.GUI_Button_02);
                 GUI2D.Instance.StartCoroutine(OnButtonCloseIE());
             }
             if (GUI2D.Instance.tappedObject == btn_buy)
             {
-                SoundManager.Instance.Play2D(SoundManager.eSoundClip2D.GUI_Button_01);
                 GUI2D.Instance.StartCoroutine(OnButtonBuyIE());
             }
             if (GUI2D.Instance.tappedObject == btn_closetutorial)
@@ -132,9 +130,12 @@ public class SkillTreeGUI : GUI_Base
         }
 
         // Movement is ignored while the pointer is below 130 or above 680 pixels, the rows outside
-        // the tree.
+        // the tree; the drag point still follows it, so coming back into the band does not jump.
         if (Input.mousePosition.y < 130 || Input.mousePosition.y > 680)
+        {
+            dragPos = Input.mousePosition;
             return;
+        }
 
         if (isDragging)
         {

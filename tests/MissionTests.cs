@@ -1,4 +1,5 @@
 using System;
+using UnityEngine;
 using Xunit;
 using M = MissionSystem.Mission;
 
@@ -131,6 +132,19 @@ public class MissionTests : GameTest {
 		Relaunch();
 		MissionSystem.OnMatchFinished();
 		Assert.Equal(50, User.Cash);
+	}
+
+	[Fact]
+	public void SkippingTheLastMissionLevelsUpWithItsEffectAndThreeEnergy() {
+		StartInGarage();
+		User.EarnCash(3 * MissionSystem.GetSkipPrice(0));
+		Run("tap btn_play", "wait 2", "tap missions_0/btn_skip", "tap btn_ok", "wait 1", "tap missions_1/btn_skip", "tap btn_ok", "wait 1");
+		// The row's completion animation, which the scene stand-in leaves out.
+		Screen<MissionGUI>().missions[2].gameObject.AddComponent<Animation>();
+		Run("tap missions_2/btn_skip", "tap btn_ok");
+		Assert.True(EngineHost.RunUntil(() => EngineHost.Find("Audio: GUI_Menu_Mission_Complete_01") != null, 3));
+		Assert.True(EngineHost.RunUntil(() => Screen<MissionLevelUpGUI>() != null, 3));
+		Assert.Equal(User.MAX_LIVES + 3, User.Lives);
 	}
 
 	[Fact]

@@ -237,7 +237,7 @@ public class Car : MonoBehaviour {
 		if (!CanMoveForward() && User.GameMode != eGameMode.Multiplayer) {
 			if(carAhead.CanMoveForward() && carAhead.currentSpeed +5 <= maxSpeed)
 			{
-				carAhead.currentSpeed = currentSpeed + 5;
+				carAhead.currentSpeed = carAhead.currentSpeed + 5;
 			}
 			else
 			{
@@ -272,6 +272,7 @@ public class Car : MonoBehaviour {
 	public void InitMission()
 	{
 		needArrow = false;
+		bool inRange = true;
 		// The arrow is shown if any unfinished mission matches this car; overtake missions need
 		// the forward lane.
 		range = Vector2.zero;
@@ -385,12 +386,12 @@ public class Car : MonoBehaviour {
 					range.x = m.minDistance;
 					range.y = m.maxDistance;	
 					if(needArrow)
-						needArrow = transform.position.z+BikeController.Instance.PlusDistance > range.x && transform.position.z +BikeController.Instance.PlusDistance < range.y;
+						inRange = transform.position.z+BikeController.Instance.PlusDistance > range.x && transform.position.z +BikeController.Instance.PlusDistance < range.y;
 				}
 			}
 		}
 		if(Arrow == null)
 			CreateArrow();
-		Arrow.gameObject.SetActive (needArrow);
+		Arrow.gameObject.SetActive (needArrow && inRange);
 	}
 }

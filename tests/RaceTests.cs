@@ -27,6 +27,21 @@ public class RaceTests : GameTest {
 	}
 
 	[Fact]
+	public void MissionArrowShowsOnACarThatEntersTheMissionsDistanceRange() {
+		StartInGarage();
+		User.MissionLevel = 8;
+		EnterRace();
+		Run("wait 5");
+		Assert.Equal((MissionSystem.Mission.eType.nearMissTaxi, 1000f), (MissionSystem.GetActualLevel().missions[0].type, MissionSystem.GetActualLevel().missions[0].minDistance));
+		Car taxi = Bike.GetCarPool().GetActiveCars().Find(c => c.carType == eCarType.taxi && c.transform.position.z < 900);
+		Transform arrow = taxi.transform.Find("Arrow(Clone)");
+		Assert.False(arrow.gameObject.activeSelf);
+		Run("hold btnBrake 540");
+		Assert.True(taxi.transform.position.z + Bike.PlusDistance > 1000f);
+		Assert.True(arrow.gameObject.activeSelf);
+	}
+
+	[Fact]
 	public void ArrowKeysSteerAndBrake() {
 		StartInGarage();
 		User.MissionLevel = 4;

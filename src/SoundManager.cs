@@ -230,9 +230,10 @@ public class SoundManager : MonoBehaviour {
 			
 			sources3D = temp;
 
+			// Tracked sources are clones of the template, so they are matched by clip.
 			foreach(AudioSource source in sources3D)
 			{
-				if(source == this.GetSound3D(clip.ToString()))
+				if(source.clip == this.GetSound3D(clip.ToString()).clip && source.isPlaying)
 				{
 					return null;
 				}
@@ -361,8 +362,8 @@ public class SoundManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The clone keeps the template's 3D settings. With dontDestroy the source is neither timed nor
-	/// tracked.
+	/// The clone keeps the template's 3D settings, its volume scaled by volume. With dontDestroy the
+	/// source is neither timed nor tracked.
 	/// </summary>
 	public AudioSource Play3D(AudioSource clip, Vector3 pos, float volume, int loop ,bool dontDestroy = false)
 	{
@@ -379,6 +380,7 @@ public class SoundManager : MonoBehaviour {
 		AudioSource source = (AudioSource)Instantiate(clip);
 		source.transform.parent = this.transform;
 		source.transform.position = pos;
+		source.volume *= volume;
 
 		source.Play();
 

@@ -142,6 +142,19 @@ public class SystemTests : GameTest {
 	}
 
 	[Fact]
+	public void A3DSoundTakesTheSavedVolumeAndPlaysOnceWhenAskedForOne() {
+		StartInGarage();
+		SoundManager sm = SoundManager.Instance;
+		sm.GetSound3D("fx_motor").clip = new AudioClip { name = "fx_motor" };
+		sm.Volume = 0.5f;
+		AudioSource motor = sm.Play3D(SoundManager.eSoundClip3D.fx_motor, Vector3.zero, 0, true);
+		Assert.Equal(0.5f, motor.volume);
+		Assert.Null(sm.Play3D(SoundManager.eSoundClip3D.fx_motor, Vector3.zero, 0, true));
+		sm.Stop3D(SoundManager.eSoundClip3D.fx_motor);
+		Assert.NotNull(sm.Play3D(SoundManager.eSoundClip3D.fx_motor, Vector3.zero, 0, true));
+	}
+
+	[Fact]
 	public void SoundAndMusicSwitchedOffInOptionsStaySilent() {
 		StartInGarage();
 		Run("tap btn_options", "tap btn_sound", "tap btn_music");

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -60,9 +61,15 @@ public class MultiplayerTests : GameTest {
 
 	[Fact]
 	public void SavedGhostLoadsBackAfterTheBundledRun() {
-		GhostData.Load(5);
-		GhostData.SaveAppend(GhostRun(5, 61.25f, -3.5f));
-		GhostData.Load(5);
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try {
+			GhostData.Load(5);
+			GhostData.SaveAppend(GhostRun(5, 61.25f, -3.5f));
+			GhostData.Load(5);
+		} finally {
+			CultureInfo.CurrentCulture = culture;
+		}
 		Assert.Equal(2, GhostData.ghostDatas.Count);
 		GhostData gd = GhostData.ghostDatas[1];
 		Assert.Equal((eBike.Scooter, 67f, 5, 61.25f), (gd.bike, gd.effectiveSpeed, gd.randomSeed, gd.finishTime));

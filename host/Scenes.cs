@@ -92,7 +92,9 @@ public static class Scenes {
 		foreach (SoundManager.eSoundClip2D c in Enum.GetValues(typeof(SoundManager.eSoundClip2D)))
 			sm.l_sounds.Add(new AudioClip { name = c.ToString() });
 		GameObject motor = EngineHost.CreateTemplate(SoundManager.eSoundClip3D.fx_motor.ToString());
-		sm.l_sounds3D.Add(motor.AddComponent<AudioSource>());
+		AudioSource motorSound = motor.AddComponent<AudioSource>();
+		motorSound.clip = new AudioClip { name = motor.name };
+		sm.l_sounds3D.Add(motorSound);
 		// The music and ambient tracks, looping.
 		foreach (string f in new[] { "menuMusic", "gameMusic", "ambient", "ambientStorm" }) {
 			AudioSource track = Child(sm.transform, f).AddComponent<AudioSource>();

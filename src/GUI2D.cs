@@ -192,7 +192,7 @@ public class GUI2D : MonoBehaviour {
 		if(gui as PopupGUI)        StartCoroutine(ClosePopupGUI());
 		if(gui as NewBikeGUI)      StartCoroutine(CloseNewBikeGUI());
 		if(gui as MotorShareGUI)   StartCoroutine(CloseMotorShareGUI());
-		if(gui as GameModeGUI)	   StartCoroutine(CloseGameModeSelectorGUI());
+		if(gui as GameModeGUI)	   StartCoroutine(CloseGameModeGUI());
 		if(gui as CreditsGUI)      StartCoroutine(CloseCreditsGUI());
 		if(gui as YesNoGUI)        StartCoroutine(CloseYesNoGUI());
 		if(gui as MissionGUI)      StartCoroutine(CloseMissionGUI());
@@ -219,7 +219,9 @@ public class GUI2D : MonoBehaviour {
 	/// <summary>
 	/// back and next are used only by options, shop and shopfree; every other id sets fixed
 	/// targets. StartCoroutine runs the Show coroutine up to its first yield right away, so when no
-	/// earlier copy was open the new instance exists by the time SetNavigation is called.
+	/// earlier copy was open the new instance exists by the time SetNavigation is called. When one
+	/// was, the Show closes it first, SetNavigation lands on that copy, and the new one takes its
+	/// targets over.
 	/// </summary>
 	public void OpenGUI(eID id, eID back=eID.none, eID next=eID.none)
 	{	
@@ -376,7 +378,7 @@ public class GUI2D : MonoBehaviour {
 		yield return Instance.StartCoroutine(ClosePopupGUI());		
 		yield return Instance.StartCoroutine(CloseNewBikeGUI());	
 		yield return Instance.StartCoroutine(CloseMotorShareGUI());
-		yield return Instance.StartCoroutine(CloseGameModeSelectorGUI());	
+		yield return Instance.StartCoroutine(CloseGameModeGUI());	
 		yield return Instance.StartCoroutine(CloseCreditsGUI());	
 		yield return Instance.StartCoroutine(CloseYesNoGUI());	
 		yield return Instance.StartCoroutine(CloseMissionGUI());
@@ -398,6 +400,7 @@ public class GUI2D : MonoBehaviour {
 
 		// Opening the garage again closes and rebuilds it, so it always reflects the current
 		// state, such as the selected bike.
+		GUI_Base old = garageGUI != null ? garageGUI : null;
 		if(garageGUI!=null)
 		{
 			yield return Instance.StartCoroutine(CloseGarageGUI());
@@ -406,6 +409,7 @@ public class GUI2D : MonoBehaviour {
 		garageGUI = Instantiate(p_GarageGUI) as GarageGUI;
 		garageGUI.Init();
 		guis.Add(garageGUI);
+		if(!ReferenceEquals(old, null)) garageGUI.SetNavigation(old.backToMenu, old.continueToMenu);
 
 		yield return StartCoroutine(garageGUI.Show());
 	}
@@ -676,18 +680,23 @@ public class GUI2D : MonoBehaviour {
 
 
 	/// <summary>
-	/// The HUD object is reused when it exists, but Init runs and the HUD is added to guis again on
-	/// every show.
+	/// The HUD object is reused when it exists, and Init runs on every show; a HUD still closing is
+	/// waited for, as its close destroys it.
 	/// </summary>
 	IEnumerator ShowHUD()
 	{
+		while(Hud!=null && !guis.Contains(Hud))
+		{
+			yield return null;
+		}
+
 		if(Hud==null)
 		{
 			Hud = Instantiate(p_Hud) as HUD;
 		}
 				
 		Hud.Init();
-		guis.Add(Hud);
+		if(!guis.Contains(Hud)) guis.Add(Hud);
 
 		yield return StartCoroutine(Hud.Show());
 	}
@@ -728,6 +737,7 @@ public class GUI2D : MonoBehaviour {
 
 	IEnumerator ShowGameModeSelectorGUI()
 	{
+		GUI_Base old = gameModeSelectorGUI != null ? gameModeSelectorGUI : null;
 		if(gameModeSelectorGUI!=null)
 		{
 			yield return Instance.StartCoroutine(CloseGameModeSelectorGUI());
@@ -736,6 +746,7 @@ public class GUI2D : MonoBehaviour {
 		gameModeSelectorGUI = Instantiate(p_GameModeSelectorGUI) as GameModeSelectorGUI;
 		gameModeSelectorGUI.Init();
 		guis.Add(gameModeSelectorGUI);
+		if(!ReferenceEquals(old, null)) gameModeSelectorGUI.SetNavigation(old.backToMenu, old.continueToMenu);
 
 		yield return StartCoroutine(gameModeSelectorGUI.Show());
 	}
@@ -756,6 +767,7 @@ public class GUI2D : MonoBehaviour {
 
 	IEnumerator ShowSkillTreeGUI()
 	{
+		GUI_Base old = skillTreeGUI != null ? skillTreeGUI : null;
 		if (skillTreeGUI != null)
 		{
 			yield return Instance.StartCoroutine(CloseSkillTreeGUI());
@@ -764,6 +776,7 @@ public class GUI2D : MonoBehaviour {
 		skillTreeGUI = Instantiate(p_skillTreeGUI) as SkillTreeGUI;
 		skillTreeGUI.Init();
 		guis.Add(skillTreeGUI);
+		if(!ReferenceEquals(old, null)) skillTreeGUI.SetNavigation(old.backToMenu, old.continueToMenu);
 
 		yield return StartCoroutine(skillTreeGUI.Show());
 	}
@@ -784,6 +797,7 @@ public class GUI2D : MonoBehaviour {
 
     IEnumerator ShowMultiplayerVersusGUI()
 	{
+		GUI_Base old = multiplayerVersusGUI != null ? multiplayerVersusGUI : null;
 		if(multiplayerVersusGUI!=null)
 		{
 			yield return Instance.StartCoroutine(CloseMultiplayerVersusGUI());
@@ -792,6 +806,7 @@ public class GUI2D : MonoBehaviour {
 		multiplayerVersusGUI = Instantiate(p_MultiplayerGUI) as MultiplayerVersusGUI;
 		multiplayerVersusGUI.Init();
 		guis.Add(multiplayerVersusGUI);
+		if(!ReferenceEquals(old, null)) multiplayerVersusGUI.SetNavigation(old.backToMenu, old.continueToMenu);
 
 		yield return StartCoroutine(multiplayerVersusGUI.Show());
 	}
@@ -812,6 +827,7 @@ public class GUI2D : MonoBehaviour {
 
     IEnumerator ShowMultiplayerResultsGUI()
 	{
+		GUI_Base old = multiplayerResultsGUI != null ? multiplayerResultsGUI : null;
 		if(multiplayerResultsGUI!=null)
 		{
 			yield return Instance.StartCoroutine(CloseMultiplayerResultsGUI());
@@ -820,6 +836,7 @@ public class GUI2D : MonoBehaviour {
 		multiplayerResultsGUI = Instantiate(p_MultiplayerResultsGUI) as MultiplayerResultsGUI;
 		// Unlike most menus, this one is shown without an Init call.
 		guis.Add(multiplayerResultsGUI);
+		if(!ReferenceEquals(old, null)) multiplayerResultsGUI.SetNavigation(old.backToMenu, old.continueToMenu);
 
 		yield return StartCoroutine(multiplayerResultsGUI.Show());
 	}
@@ -840,6 +857,7 @@ public class GUI2D : MonoBehaviour {
 
 	IEnumerator ShowResultsGUI()
 	{
+		GUI_Base old = resultsGUI != null ? resultsGUI : null;
 		if(resultsGUI!=null)
 		{
 			yield return Instance.StartCoroutine(CloseResultsGUI());
@@ -848,6 +866,7 @@ public class GUI2D : MonoBehaviour {
 		resultsGUI = Instantiate(p_ResultsGUI) as ResultsGUI;
 		resultsGUI.Init();
 		guis.Add(resultsGUI);
+		if(!ReferenceEquals(old, null)) resultsGUI.SetNavigation(old.backToMenu, old.continueToMenu);
 
 		yield return StartCoroutine(resultsGUI.Show());
 	}
@@ -868,6 +887,7 @@ public class GUI2D : MonoBehaviour {
 
 	IEnumerator ShowNewVersionInfoGUI()
 	{
+		GUI_Base old = newVersionInfoGUI != null ? newVersionInfoGUI : null;
 		if(newVersionInfoGUI!=null)
 		{
 			yield return Instance.StartCoroutine(CloseNewVersionInfoGUI());
@@ -875,6 +895,7 @@ public class GUI2D : MonoBehaviour {
 		
 		newVersionInfoGUI = Instantiate(p_NewVersionInfoGUI) as NewVersionInfoGUI;
 		guis.Add(newVersionInfoGUI);
+		if(!ReferenceEquals(old, null)) newVersionInfoGUI.SetNavigation(old.backToMenu, old.continueToMenu);
 
 		yield return StartCoroutine(newVersionInfoGUI.Show());
 	}
@@ -895,6 +916,7 @@ public class GUI2D : MonoBehaviour {
 
 	IEnumerator ShowOutOfEnergyGUI()
 	{
+		GUI_Base old = outOfEnergyGUI != null ? outOfEnergyGUI : null;
 		if(outOfEnergyGUI!=null)
 		{
 			yield return Instance.StartCoroutine(CloseOutOfEnergyGUI());
@@ -903,6 +925,7 @@ public class GUI2D : MonoBehaviour {
 		outOfEnergyGUI = Instantiate(p_OutOfEnergyGUI) as OutOfEnergyGUI;
 		outOfEnergyGUI.Init();
 		guis.Add(outOfEnergyGUI);
+		if(!ReferenceEquals(old, null)) outOfEnergyGUI.SetNavigation(old.backToMenu, old.continueToMenu);
 
 		yield return StartCoroutine(outOfEnergyGUI.Show());
 	}
@@ -923,6 +946,7 @@ public class GUI2D : MonoBehaviour {
 
 	IEnumerator ShowBuyPremiumGUI()
 	{
+		GUI_Base old = buyPremiumGUI != null ? buyPremiumGUI : null;
 		if(buyPremiumGUI!=null)
 		{
 			yield return Instance.StartCoroutine(CloseBuyPremiumGUI());
@@ -931,6 +955,7 @@ public class GUI2D : MonoBehaviour {
 		buyPremiumGUI = Instantiate(p_BuyPremiumGUI) as BuyPremiumGUI;
 		buyPremiumGUI.Init();
 		guis.Add(buyPremiumGUI);
+		if(!ReferenceEquals(old, null)) buyPremiumGUI.SetNavigation(old.backToMenu, old.continueToMenu);
 
 		yield return StartCoroutine(buyPremiumGUI.Show());
 	}
@@ -951,6 +976,7 @@ public class GUI2D : MonoBehaviour {
 
 	IEnumerator ShowStartBikeSelectGUI()
 	{
+		GUI_Base old = startBikeSelectGUI != null ? startBikeSelectGUI : null;
 		if(startBikeSelectGUI!=null)
 		{
 			yield return Instance.StartCoroutine(CloseStartBikeSelectGUI());
@@ -959,6 +985,7 @@ public class GUI2D : MonoBehaviour {
 		startBikeSelectGUI = Instantiate(p_StartBikeSelectGUI) as StartBikeSelectGUI;
 		startBikeSelectGUI.Init();
 		guis.Add(startBikeSelectGUI);
+		if(!ReferenceEquals(old, null)) startBikeSelectGUI.SetNavigation(old.backToMenu, old.continueToMenu);
 
 		yield return StartCoroutine(startBikeSelectGUI.Show());
 	}
@@ -1130,6 +1157,7 @@ public class GUI2D : MonoBehaviour {
 
 	IEnumerator ShowPauseGUI()
 	{
+		GUI_Base old = pauseGUI != null ? pauseGUI : null;
 		if(pauseGUI!=null)
 		{
 			yield return Instance.StartCoroutine(ClosePauseGUI());
@@ -1138,6 +1166,7 @@ public class GUI2D : MonoBehaviour {
 		pauseGUI = Instantiate(p_PauseGUI) as PauseGUI;
 		pauseGUI.Init();
 		guis.Add(pauseGUI);
+		if(!ReferenceEquals(old, null)) pauseGUI.SetNavigation(old.backToMenu, old.continueToMenu);
 
 		yield return StartCoroutine(pauseGUI.Show());
 	}
@@ -1158,6 +1187,7 @@ public class GUI2D : MonoBehaviour {
 
 	IEnumerator ShowCreditsGUI()
 	{
+		GUI_Base old = creditsGUI != null ? creditsGUI : null;
 		if(creditsGUI!=null)
 		{
 			yield return Instance.StartCoroutine(CloseCreditsGUI());
@@ -1166,6 +1196,7 @@ public class GUI2D : MonoBehaviour {
 		creditsGUI = Instantiate(p_CreditsGUI) as CreditsGUI;
 		creditsGUI.Init();
 		guis.Add(creditsGUI);
+		if(!ReferenceEquals(old, null)) creditsGUI.SetNavigation(old.backToMenu, old.continueToMenu);
 
 		yield return StartCoroutine(creditsGUI.Show());
 	}

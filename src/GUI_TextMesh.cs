@@ -79,6 +79,7 @@ public class GUI_TextMesh : MonoBehaviour
             outline = new GameObject("Outline");
             outline.transform.parent = transform;
             outline.transform.localPosition = Vector3.zero;
+            outline.transform.localRotation = Quaternion.identity;
             outline.transform.localScale = new Vector3(1, 1, 1);
 
             for (int i = 0; i < 4; ++i)

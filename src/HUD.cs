@@ -415,7 +415,7 @@ public class HUD : GUI_Base {
 					// Below 1 the text reads "GO": alpha stays 1 until counter 0.5, then fades to
 					// 0 at counter 0 while scale grows to 1+1.1 = 2.1, e.g. counter 0.25 gives
 					// alpha 0.5 and scale 1.55.
-					float a= Mathf.Clamp01(((counter-0.5f)/0.5f));
+					float a= Mathf.Clamp01(counter/0.5f);
 					Color c=txt_counter.color;
 					scale=1+((1-a)*1.1f);
 					c.a=a;

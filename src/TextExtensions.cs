@@ -68,10 +68,11 @@ public static class TextExtensions
     private static string originalText = null;
     /// <summary>
     /// Starts at maxSize and adds words one at a time, breaking the line before a word that would
-    /// pass width. When the height is passed, or the first word alone is too wide, the size drops
-    /// by 0.5 and the layout restarts. For example, maxSize 3 tries 3, 2.5, 2, 1.5, 1 and then 0.5,
-    /// which is clamped back to 1. Width and height are compared against the renderer's world
-    /// bounds.
+    /// pass width. When the height is passed, or a word is too wide even on a line of its own, the
+    /// size drops by 0.5 and the layout restarts; at size 1 or below every word is laid out as it
+    /// comes. For example, maxSize 3 tries 3, 2.5, 2, 1.5 and then 1; maxSize 2.2 tries 2.2, 1.7,
+    /// 1.2 and then 0.7, which is clamped back to 1 for a last pass. Width and height are compared
+    /// against the renderer's world bounds.
     /// </summary>
     public static void FitToSize(this TextMesh label, float maxSize, int width, int height)
     {
@@ -102,13 +103,13 @@ public static class TextExtensions
 
                 if (tsRenderer.bounds.size.x > width)
                 {
-                    // Only the very first word has nothing before it to break at. Its overflow
-                    // forces a smaller size.
+                    // Only the very first word has nothing before it to break at. A word still too
+                    // wide on its own line forces a smaller size.
                     if (tempStr != string.Empty)
                     {
                         label.text = tempStr + "\n" + words[i];
                     }
-                    else
+                    if (tsRenderer.bounds.size.x > width && label.characterSize > 1.0f)
                     {
                         label.characterSize -= 0.5f;
                         // Pushing i past the end ends this pass, and the while loop retries at the
@@ -118,7 +119,7 @@ public static class TextExtensions
                     }
                     if (ok)
                     {
-                        if (tsRenderer.bounds.size.y > height)
+                        if (tsRenderer.bounds.size.y > height && label.characterSize > 1.0f)
                         {
                             label.characterSize -= 0.5f;
                             i = words.Length;
@@ -128,7 +129,7 @@ public static class TextExtensions
                 }
                 if (ok)
                 {
-                    if (tsRenderer.bounds.size.y > height)
+                    if (tsRenderer.bounds.size.y > height && label.characterSize > 1.0f)
                     {
                         label.characterSize -= 0.5f;
                         i = words.Length;
@@ -142,7 +143,8 @@ public static class TextExtensions
                 {
                     label.characterSize = 1.0f;
                 }
-                break;
+                if (ok)
+                    break;
             }
         }
     }

@@ -75,9 +75,12 @@ public class YesNoGUI : GUI_Base
 
     /// <summary>
     /// The popup is fully closed before the callback runs, so the callback can open another popup.
+    /// Only the first tap or Escape counts.
     /// </summary>
     private IEnumerator OnButtonYesIE()
     {
+        if (!inputEnabled) yield break;
+        inputEnabled = false;
         GUI2D.Instance.PlayFX_YellowButtonShine(btn_ok);
         // Short pause lets the button shine play before closing.
         yield return new WaitForSeconds(0.15f);
@@ -91,6 +94,8 @@ public class YesNoGUI : GUI_Base
 
     private IEnumerator OnButtonNoIE()
     {
+        if (!inputEnabled) yield break;
+        inputEnabled = false;
         GUI2D.Instance.PlayFX_YellowButtonShine(btn_cancel);
         yield return new WaitForSeconds(0.15f);
 

@@ -117,6 +117,10 @@ public class GarageTests : GameTest {
 		Run("tap missions_1/btn_skip");
 		Assert.Null(Screen<YesNoGUI>());
 		Assert.Equal(price, User.Cash);
+		// Escape (cancel), then a tap on Skip while the popup still closes: only the first choice counts.
+		Run("tap missions_2/btn_skip", "key Escape", "tap btn_ok", "wait 1");
+		Assert.False(MissionSystem.IsMissionFinished(2));
+		Assert.Equal(price, User.Cash);
 	}
 
 	[Fact]

@@ -40,6 +40,23 @@ public class MenuTests : GameTest {
 		Assert.NotNull(Screen<OutOfEnergyGUI>());
 		Assert.Equal("main", Application.loadedLevelName);
 		Assert.Equal(0, User.Lives);
+		// Back, then Play at once: the screen is opened again while the old copy still closes.
+		Run("key Escape", "tap btn_play", "wait 1");
+		Assert.NotNull(Screen<OutOfEnergyGUI>());
+		Run("tap btn_back", "wait 1");
+		Assert.NotNull(Screen<GameModeSelectorGUI>());
+	}
+
+	[Fact]
+	public void TheTopBarClosesTheGameModePromptWithTheOtherScreens() {
+		StartInGarage();
+		User.MissionLevel = 3;
+		OpenModeSelect();
+		Run("tap btn_play", "wait 1");
+		Assert.NotNull(Screen<GameModeGUI>());
+		Run("tap btn_options", "wait 1");
+		Assert.NotNull(Screen<OptionsGUI>());
+		Assert.Null(Screen<GameModeGUI>());
 	}
 
 	[Fact]

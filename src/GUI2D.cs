@@ -1057,6 +1057,14 @@ public class GUI2D : MonoBehaviour {
 
 	IEnumerator ShowMissionGUI(bool needAnim, int type, eID id)
 	{
+		// A mission screen still closing is waited for, as its close destroys it; the new one
+		// takes the targets OpenGUI set on it meanwhile.
+		GUI_Base old = missionGUI != null ? missionGUI : null;
+		while(missionGUI!=null && !guis.Contains(missionGUI))
+		{
+			yield return null;
+		}
+
 		if(missionGUI!=null)
 		{
 			// Same keep-existing rule as options: a mission screen that is already open is not
@@ -1067,6 +1075,7 @@ public class GUI2D : MonoBehaviour {
 		missionGUI = Instantiate(p_MissionGUI) as MissionGUI;		
 		missionGUI.Init(needAnim, type, id);
 		guis.Add(missionGUI);
+		if(!ReferenceEquals(old, null)) missionGUI.SetNavigation(old.backToMenu, old.continueToMenu);
 
 		yield return StartCoroutine(missionGUI.Show());
 	}

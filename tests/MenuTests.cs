@@ -48,6 +48,15 @@ public class MenuTests : GameTest {
 	}
 
 	[Fact]
+	public void BackFromTheMissionsThenPlayAtOnceOpensTheMissionsAgain() {
+		StartInGarage();
+		Run("tap btn_play", "key Escape", "tap btn_play", "wait 1");
+		Assert.NotNull(GUI2D.Instance.missionGUI);
+		Run("tap btn_next", "wait 1");
+		Assert.NotNull(Screen<GameModeSelectorGUI>());
+	}
+
+	[Fact]
 	public void TheTopBarClosesTheGameModePromptWithTheOtherScreens() {
 		StartInGarage();
 		User.MissionLevel = 3;

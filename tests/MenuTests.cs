@@ -104,8 +104,14 @@ public class MenuTests : GameTest {
 	public void LanguageButtonSwitchesToTheNextEnabledLanguageAndSavesIt() {
 		StartInGarage();
 		Localization.Instance.languages.First(l => l.language == Language.eLanguage.German).Enabled = true;
+		// The top bar title made an outlined, localized text turned in the scene.
+		TextMesh title = GUI2D.Instance.GetTopBar().lbl_levelTitle;
+		title.GetComponent<GUI_TextMesh>().needOutline = true;
+		title.GetComponent<GUI_TextMesh>().LocalizationId = "BUTTON_yes";
+		title.transform.rotation = Quaternion.Euler(0, 0, 30);
 		Run("tap btn_options", "wait 1", "tap btn_language");
 		Assert.Equal(Language.eLanguage.German, Localization.Instance.CurrentLanguageId);
+		Assert.Equal(Quaternion.identity, title.transform.Find("Outline").localRotation);
 		Assert.Equal((int)Language.eLanguage.German, PlayerPrefs.GetInt("Lang"));
 		Assert.Equal(Localization.GetLangName(Language.eLanguage.German), Screen<OptionsGUI>().txt_language.text);
 		Run("tap btn_language");

@@ -134,6 +134,7 @@ public static class Scenes {
 		Arr(gui.p_GameModeGUI, "goTypes", 2);
 		foreach (GameObject g in new[] { gui.p_Hud.goMultiPlayerFinished, gui.p_ResultsGUI.go_best_distance, gui.p_ResultsGUI.go_best_score })
 			g.AddComponent<Animation>();
+		foreach (MissionElement m in gui.p_MissionGUI.missions) m.gameObject.AddComponent<Animation>();
 		// The starter pack popup is hidden until the garage offers it.
 		gui.p_GarageGUI.goStarterPack.SetActive(false);
 		foreach (SkillTreeManager.Skill s in SkillTreeManager.allSkillz) {

@@ -139,8 +139,6 @@ public class MissionTests : GameTest {
 		StartInGarage();
 		User.EarnCash(3 * MissionSystem.GetSkipPrice(0));
 		Run("tap btn_play", "wait 2", "tap missions_0/btn_skip", "tap btn_ok", "wait 1", "tap missions_1/btn_skip", "tap btn_ok", "wait 1");
-		// The row's completion animation, which the scene stand-in leaves out.
-		Screen<MissionGUI>().missions[2].gameObject.AddComponent<Animation>();
 		Run("tap missions_2/btn_skip", "tap btn_ok");
 		Assert.True(EngineHost.RunUntil(() => EngineHost.Find("Audio: GUI_Menu_Mission_Complete_01") != null, 3));
 		Assert.True(EngineHost.RunUntil(() => Screen<MissionLevelUpGUI>() != null, 3));

@@ -399,8 +399,14 @@ public class GUI2D : MonoBehaviour {
 		Debug.Log("User.SelectedBike: " + User.SelectedBike);
 
 		// Opening the garage again closes and rebuilds it, so it always reflects the current
-		// state, such as the selected bike.
+		// state, such as the selected bike. A garage still closing is waited for, as its close
+		// destroys it.
 		GUI_Base old = garageGUI != null ? garageGUI : null;
+		while(garageGUI!=null && !guis.Contains(garageGUI))
+		{
+			yield return null;
+		}
+
 		if(garageGUI!=null)
 		{
 			yield return Instance.StartCoroutine(CloseGarageGUI());

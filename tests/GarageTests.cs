@@ -59,10 +59,14 @@ public class GarageTests : GameTest {
 		User.EarnCash(2999);
 		Run("tap btn_prevBike", "tap btn_buyBike");
 		Assert.NotNull(Screen<YesNoGUI>());
-		Run("tap btn_ok", "wait 1");
+		Run("tap btn_ok");
 		Assert.NotNull(Screen<ShopGUI>());
 		Assert.False(User.IsBikeOwned(eBike.Crusier));
 		Assert.Equal(2999, User.Cash);
+		// Back from the shop while the garage it replaced still closes.
+		Run("key Escape", "wait 1");
+		Assert.NotNull(Screen<GarageGUI>());
+		Assert.Empty(EngineHost.Errors);
 	}
 
 	[Fact]

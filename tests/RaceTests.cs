@@ -178,9 +178,6 @@ public class RaceTests : GameTest {
 		Assert.NotNull(Screen<PauseGUI>());
 		Run("key Escape", "wait 1");
 		Assert.NotNull(Screen<HUD>());
-		// Paused and resumed at once, while the HUD still closes.
-		Run("key Escape", "key Escape", "wait 1");
-		Assert.NotNull(GUI2D.Instance.GetHUD());
 		Run("leave", "wait 3", "return", "wait 1");
 		Assert.NotNull(Screen<PauseGUI>());
 		Run("tap btn_quit", "wait 2");

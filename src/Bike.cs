@@ -203,7 +203,7 @@ public class Bike : MonoBehaviour
 	{
 		// Scene 1 shows the full model; other scenes hide it and show only the view chosen by
 		// User.CameraMode, where 0 means cockpit and 1 means third-person.
-		if( Application.loadedLevel == 1 )
+		if( Application.loadedLevel == (int)eScene.main )
 		{
 			if (model != null) model.gameObject.SetActive(true);
 			if (cockpit != null) cockpit.gameObject.SetActive(false);

@@ -208,10 +208,10 @@ public class GameModeSelectorGUI : GUI_Base
 		SoundManager.Instance.Play2D (SoundManager.eSoundClip2D.GUI_Button_02);
 
 		// In split view just close it
-		if (Application.loadedLevel == 1) {
+		if (Application.loadedLevel == (int)eScene.main) {
 			GUI2D.Instance.HandleNavigationBack (this);
 		} else {
-			Application.LoadLevel (1);
+			Application.LoadLevel ((int)eScene.main);
 		}
 
 		yield break;

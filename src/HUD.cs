@@ -475,7 +475,7 @@ public class HUD : GUI_Base {
 		{
 			MultiplayerVersusGUI.DeleteOpponentCacheFromDisc ();
 			SoundManager.Instance.Play2D(SoundManager.eSoundClip2D.GUI_Button_02);
-			Application.LoadLevel(1);
+			Application.LoadLevel((int)eScene.main);
 		}
 		
 		void RefreshMissions()

@@ -200,7 +200,7 @@ public class MultiplayerResultsGUI : GUI_Base
         yield return GUI2D.Instance.StartCoroutine( GUI2D.Instance.CloseAll(true) );
 
         // Scene index 1 is loaded only after all screens have closed.
-        Application.LoadLevel(1);
+        Application.LoadLevel((int)eScene.main);
     }
 
     IEnumerator OnButtonLoserVideoIE()

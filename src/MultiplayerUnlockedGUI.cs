@@ -57,6 +57,6 @@ public class MultiplayerUnlockedGUI : GUI_Base
 		SoundManager.Instance.Play2D( SoundManager.eSoundClip2D.GUI_Button_02 );
 
 		yield return GUI2D.Instance.StartCoroutine( GUI2D.Instance.CloseAll(true) );
-		Application.LoadLevel( 1 );
+		Application.LoadLevel( (int)eScene.main );
 	}
 }

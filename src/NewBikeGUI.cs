@@ -90,6 +90,6 @@ public class NewBikeGUI : GUI_Base
 
 		yield return GUI2D.Instance.StartCoroutine( GUI2D.Instance.CloseAll(true) );
 
-		Application.LoadLevel( 1 );
+		Application.LoadLevel( (int)eScene.main );
 	}
 }

@@ -59,7 +59,7 @@ public class OptionsGUI : GUI_Base {
 			OnChanged();
 		} else if (tapped == btn_music) {
 			User.MusicEnabled = !User.MusicEnabled;
-			if (User.MusicEnabled) SoundManager.Instance.PlayMusic(Application.loadedLevel == 1);
+			if (User.MusicEnabled) SoundManager.Instance.PlayMusic(Application.loadedLevel == (int)eScene.main);
 			else SoundManager.Instance.StopMusic();
 			OnChanged();
 		} else if (tapped == btn_camera) {

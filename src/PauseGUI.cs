@@ -50,7 +50,7 @@ public class PauseGUI : GUI_Base {
 		if (User.GameMode == eGameMode.Multiplayer) MultiplayerVersusGUI.DeleteOpponentCacheFromDisc();
 
 		// The garage is in the menu scene.
-		Application.LoadLevel(1);
+		Application.LoadLevel((int)eScene.main);
 		yield break;
 	}
 }

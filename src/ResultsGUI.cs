@@ -49,7 +49,7 @@ public class ResultsGUI : GUI_Base
         // Without result data there is nothing to show, so it falls back to scene 1.
         if (GameLogic.Instance == null || GameLogic.Instance.resultData == null)
         {
-            Application.LoadLevel(1);
+            Application.LoadLevel((int)eScene.main);
             return;
         }
 
@@ -357,13 +357,13 @@ public class ResultsGUI : GUI_Base
 		{
 			GUI2D.Instance.HideTopBarGUI();
 			// When scene 1 is already loaded, navigation moves on without reloading it.
-			if (Application.loadedLevel == 1)
+			if (Application.loadedLevel == (int)eScene.main)
 			{
 				GUI2D.Instance.HandleNavigationNext(this);
 			}
 			else
 			{
-				Application.LoadLevel(1);
+				Application.LoadLevel((int)eScene.main);
 			}
 		}
 		yield break;
@@ -374,7 +374,7 @@ public class ResultsGUI : GUI_Base
 		SoundManager.Instance.Play2D(SoundManager.eSoundClip2D.GUI_Button_02);
 		// Waits for all GUIs to close before the scene load.
 		yield return GUI2D.Instance.StartCoroutine(GUI2D.Instance.CloseAll(true));
-		Application.LoadLevel(1);
+		Application.LoadLevel((int)eScene.main);
 	}
 
 	private IEnumerator OnButtonDoubleCashIAPIE()

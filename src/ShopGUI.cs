@@ -252,8 +252,8 @@ public class ShopGUI : GUI_Base
 	{
 		SoundManager.Instance.Play2D(SoundManager.eSoundClip2D.GUI_Button_02);
 		// The garage lives in scene 1, so from another scene it is reached by loading that scene.
-		if (backToMenu == GUI2D.eID.garage && Application.loadedLevel != 1)
-			Application.LoadLevel(1);
+		if (backToMenu == GUI2D.eID.garage && Application.loadedLevel != (int)eScene.main)
+			Application.LoadLevel((int)eScene.main);
 		else
 			GUI2D.Instance.HandleNavigationBack(this);
 		yield break;

@@ -171,13 +171,13 @@ public class SkillTreeGUI : GUI_Base
         SoundManager.Instance.Play2D(SoundManager.eSoundClip2D.GUI_Button_02);
         // Scene 1 returns through the menu navigation; from any other scene the menu scene is
         // loaded instead.
-        if (Application.loadedLevel == 1)
+        if (Application.loadedLevel == (int)eScene.main)
         {
             GUI2D.Instance.HandleNavigationBack(this);
         }
         else
         {
-            Application.LoadLevel(1);
+            Application.LoadLevel((int)eScene.main);
         }
         yield break;
     }

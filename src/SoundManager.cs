@@ -104,7 +104,7 @@ public class SoundManager : MonoBehaviour {
             return;
         
         // Scene index 1 gets menu music and every other scene gets game music.
-        PlayMusic(Application.loadedLevel == 1);
+        PlayMusic(Application.loadedLevel == (int)eScene.main);
 	}
 
 	public void PlayMusic(bool garage = true)

@@ -38,7 +38,7 @@ public class BarrierPool : MonoBehaviour {
 	{
 		for (int i = 0; i <instances; i++) {
 			for (int j = 0; j < barrierTypes.Length; j++) {
-				GameObject newObject = Instantiate(barrierTypes[j]) as GameObject;
+				GameObject newObject = Instantiate(barrierTypes[j]);
 				newObject.gameObject.SetActive (false); 
 				newObject.transform.parent = transform;
 				deactivedBarriers.Add (newObject); 

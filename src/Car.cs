@@ -57,7 +57,7 @@ public class Car : MonoBehaviour {
 	{
         if (Arrow != null)
             return;
-		Arrow = Instantiate (Game.Instance.Arrow) as Transform;
+		Arrow = Instantiate (Game.Instance.Arrow);
 		Arrow.parent = transform;
 		Arrow.localPosition = Vector3.zero;
 	}

@@ -79,7 +79,7 @@ public class CarPool : MonoBehaviour {
 			for(int i=0;i<instances;i++)
 			{
 				
-				Car newobject= Instantiate(carTypes[j]) as Car ;
+				Car newobject= Instantiate(carTypes[j]);
 				newobject.gameObject.SetActive (false); 
 				newobject.transform.parent =transform;
 				deactivedCars.Add(newobject); 

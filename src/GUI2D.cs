@@ -412,7 +412,7 @@ public class GUI2D : MonoBehaviour {
 			yield return Instance.StartCoroutine(CloseGarageGUI());
 		}		
 
-		garageGUI = Instantiate(p_GarageGUI) as GarageGUI;
+		garageGUI = Instantiate(p_GarageGUI);
 		garageGUI.Init();
 		guis.Add(garageGUI);
 		if(!ReferenceEquals(old, null)) garageGUI.SetNavigation(old.backToMenu, old.continueToMenu);
@@ -445,7 +445,7 @@ public class GUI2D : MonoBehaviour {
 			yield break;
 		}
 		
-		optionsGUI = Instantiate(p_OptionsGUI) as OptionsGUI;
+		optionsGUI = Instantiate(p_OptionsGUI);
 		optionsGUI.Init();
 		guis.Add(optionsGUI);
 
@@ -474,7 +474,7 @@ public class GUI2D : MonoBehaviour {
 			yield break;
 		}
 		
-		shopGUI = Instantiate(p_ShopGUI) as ShopGUI;
+		shopGUI = Instantiate(p_ShopGUI);
 		shopGUI.Init();
 		guis.Add(shopGUI);
 
@@ -503,7 +503,7 @@ public class GUI2D : MonoBehaviour {
 			yield break;
 		}
 		
-		shopFreeGUI = Instantiate(p_ShopFreeGUI) as ShopFreeGUI;
+		shopFreeGUI = Instantiate(p_ShopFreeGUI);
 		shopFreeGUI.Init();
 		guis.Add(shopFreeGUI);
 
@@ -536,7 +536,7 @@ public class GUI2D : MonoBehaviour {
 			yield return Instance.StartCoroutine(ClosePopupGUI());
 		}
 		
-		popupGUI = Instantiate(p_PopupGUI) as PopupGUI;
+		popupGUI = Instantiate(p_PopupGUI);
 		popupGUI.Init(type, text);
 		guis.Add(popupGUI);
 
@@ -567,7 +567,7 @@ public class GUI2D : MonoBehaviour {
 			yield return Instance.StartCoroutine(CloseNewBikeGUI());
 		}
 		
-		newBikeGUI = Instantiate(p_NewBikeGUI) as NewBikeGUI;
+		newBikeGUI = Instantiate(p_NewBikeGUI);
 		newBikeGUI.Init(type, text);
 		guis.Add(newBikeGUI);
 
@@ -598,7 +598,7 @@ public class GUI2D : MonoBehaviour {
 			yield return Instance.StartCoroutine(CloseMultiplayerUnlockedGUI());
 		}
 		
-		multiplayerUnlockedGUI = Instantiate(p_MultiplayerUnlockedGUI) as MultiplayerUnlockedGUI;
+		multiplayerUnlockedGUI = Instantiate(p_MultiplayerUnlockedGUI);
 		multiplayerUnlockedGUI.Init();
 		guis.Add(multiplayerUnlockedGUI);
 
@@ -629,7 +629,7 @@ public class GUI2D : MonoBehaviour {
 			yield return Instance.StartCoroutine(CloseMotorShareGUI());
 		}
 		
-		motorShareGUI = Instantiate(p_MotorShareGUI) as MotorShareGUI;
+		motorShareGUI = Instantiate(p_MotorShareGUI);
 		motorShareGUI.Init(pic);
 		guis.Add(motorShareGUI);
 
@@ -660,7 +660,7 @@ public class GUI2D : MonoBehaviour {
 			yield return Instance.StartCoroutine(CloseGameModeGUI());
 		}
 		
-		gameModeGUI = Instantiate(p_GameModeGUI) as GameModeGUI;
+		gameModeGUI = Instantiate(p_GameModeGUI);
 		gameModeGUI.Init(yesAction, noAction);
 		guis.Add(gameModeGUI);
 
@@ -698,7 +698,7 @@ public class GUI2D : MonoBehaviour {
 
 		if(Hud==null)
 		{
-			Hud = Instantiate(p_Hud) as HUD;
+			Hud = Instantiate(p_Hud);
 		}
 				
 		Hud.Init();
@@ -749,7 +749,7 @@ public class GUI2D : MonoBehaviour {
 			yield return Instance.StartCoroutine(CloseGameModeSelectorGUI());
 		}
 		
-		gameModeSelectorGUI = Instantiate(p_GameModeSelectorGUI) as GameModeSelectorGUI;
+		gameModeSelectorGUI = Instantiate(p_GameModeSelectorGUI);
 		gameModeSelectorGUI.Init();
 		guis.Add(gameModeSelectorGUI);
 		if(!ReferenceEquals(old, null)) gameModeSelectorGUI.SetNavigation(old.backToMenu, old.continueToMenu);
@@ -779,7 +779,7 @@ public class GUI2D : MonoBehaviour {
 			yield return Instance.StartCoroutine(CloseSkillTreeGUI());
 		}
 
-		skillTreeGUI = Instantiate(p_skillTreeGUI) as SkillTreeGUI;
+		skillTreeGUI = Instantiate(p_skillTreeGUI);
 		skillTreeGUI.Init();
 		guis.Add(skillTreeGUI);
 		if(!ReferenceEquals(old, null)) skillTreeGUI.SetNavigation(old.backToMenu, old.continueToMenu);
@@ -809,7 +809,7 @@ public class GUI2D : MonoBehaviour {
 			yield return Instance.StartCoroutine(CloseMultiplayerVersusGUI());
 		}
 		
-		multiplayerVersusGUI = Instantiate(p_MultiplayerGUI) as MultiplayerVersusGUI;
+		multiplayerVersusGUI = Instantiate(p_MultiplayerGUI);
 		multiplayerVersusGUI.Init();
 		guis.Add(multiplayerVersusGUI);
 		if(!ReferenceEquals(old, null)) multiplayerVersusGUI.SetNavigation(old.backToMenu, old.continueToMenu);
@@ -839,7 +839,7 @@ public class GUI2D : MonoBehaviour {
 			yield return Instance.StartCoroutine(CloseMultiplayerResultsGUI());
 		}
 		
-		multiplayerResultsGUI = Instantiate(p_MultiplayerResultsGUI) as MultiplayerResultsGUI;
+		multiplayerResultsGUI = Instantiate(p_MultiplayerResultsGUI);
 		// Unlike most menus, this one is shown without an Init call.
 		guis.Add(multiplayerResultsGUI);
 		if(!ReferenceEquals(old, null)) multiplayerResultsGUI.SetNavigation(old.backToMenu, old.continueToMenu);
@@ -869,7 +869,7 @@ public class GUI2D : MonoBehaviour {
 			yield return Instance.StartCoroutine(CloseResultsGUI());
 		}
 		
-		resultsGUI = Instantiate(p_ResultsGUI) as ResultsGUI;
+		resultsGUI = Instantiate(p_ResultsGUI);
 		resultsGUI.Init();
 		guis.Add(resultsGUI);
 		if(!ReferenceEquals(old, null)) resultsGUI.SetNavigation(old.backToMenu, old.continueToMenu);
@@ -899,7 +899,7 @@ public class GUI2D : MonoBehaviour {
 			yield return Instance.StartCoroutine(CloseNewVersionInfoGUI());
 		}
 		
-		newVersionInfoGUI = Instantiate(p_NewVersionInfoGUI) as NewVersionInfoGUI;
+		newVersionInfoGUI = Instantiate(p_NewVersionInfoGUI);
 		guis.Add(newVersionInfoGUI);
 		if(!ReferenceEquals(old, null)) newVersionInfoGUI.SetNavigation(old.backToMenu, old.continueToMenu);
 
@@ -928,7 +928,7 @@ public class GUI2D : MonoBehaviour {
 			yield return Instance.StartCoroutine(CloseOutOfEnergyGUI());
 		}
 		
-		outOfEnergyGUI = Instantiate(p_OutOfEnergyGUI) as OutOfEnergyGUI;
+		outOfEnergyGUI = Instantiate(p_OutOfEnergyGUI);
 		outOfEnergyGUI.Init();
 		guis.Add(outOfEnergyGUI);
 		if(!ReferenceEquals(old, null)) outOfEnergyGUI.SetNavigation(old.backToMenu, old.continueToMenu);
@@ -958,7 +958,7 @@ public class GUI2D : MonoBehaviour {
 			yield return Instance.StartCoroutine(CloseBuyPremiumGUI());
 		}
 		
-		buyPremiumGUI = Instantiate(p_BuyPremiumGUI) as BuyPremiumGUI;
+		buyPremiumGUI = Instantiate(p_BuyPremiumGUI);
 		buyPremiumGUI.Init();
 		guis.Add(buyPremiumGUI);
 		if(!ReferenceEquals(old, null)) buyPremiumGUI.SetNavigation(old.backToMenu, old.continueToMenu);
@@ -988,7 +988,7 @@ public class GUI2D : MonoBehaviour {
 			yield return Instance.StartCoroutine(CloseStartBikeSelectGUI());
 		}
 		
-		startBikeSelectGUI = Instantiate(p_StartBikeSelectGUI) as StartBikeSelectGUI;
+		startBikeSelectGUI = Instantiate(p_StartBikeSelectGUI);
 		startBikeSelectGUI.Init();
 		guis.Add(startBikeSelectGUI);
 		if(!ReferenceEquals(old, null)) startBikeSelectGUI.SetNavigation(old.backToMenu, old.continueToMenu);
@@ -1038,7 +1038,7 @@ public class GUI2D : MonoBehaviour {
 	{
 		if(topBarGUI==null)
 		{
-			topBarGUI = Instantiate(p_TopBarGUI) as TopBarGUI;
+			topBarGUI = Instantiate(p_TopBarGUI);
 		}
 
 		// Placed at half the screen height, with z set to -10 so it sits nearer the camera than
@@ -1078,7 +1078,7 @@ public class GUI2D : MonoBehaviour {
 			yield break;
 		}
 		
-		missionGUI = Instantiate(p_MissionGUI) as MissionGUI;		
+		missionGUI = Instantiate(p_MissionGUI);		
 		missionGUI.Init(needAnim, type, id);
 		guis.Add(missionGUI);
 		if(!ReferenceEquals(old, null)) missionGUI.SetNavigation(old.backToMenu, old.continueToMenu);
@@ -1109,7 +1109,7 @@ public class GUI2D : MonoBehaviour {
 			yield break;
 		}
 		
-		missionLevelUpGUI = Instantiate(p_MissionLevelUpGUI) as MissionLevelUpGUI;
+		missionLevelUpGUI = Instantiate(p_MissionLevelUpGUI);
 		missionLevelUpGUI.Init();
 		guis.Add(missionLevelUpGUI);
 
@@ -1135,7 +1135,7 @@ public class GUI2D : MonoBehaviour {
 	{
 		if(blackBgGUI==null)
 		{
-			blackBgGUI = Instantiate(p_BlackBgGUI) as BlackBgGUI;
+			blackBgGUI = Instantiate(p_BlackBgGUI);
 		}
 		
 		// z set to 10 keeps the black background behind the menus.
@@ -1178,7 +1178,7 @@ public class GUI2D : MonoBehaviour {
 			yield return Instance.StartCoroutine(ClosePauseGUI());
 		}
 		
-		pauseGUI = Instantiate(p_PauseGUI) as PauseGUI;
+		pauseGUI = Instantiate(p_PauseGUI);
 		pauseGUI.Init();
 		guis.Add(pauseGUI);
 		if(!ReferenceEquals(old, null)) pauseGUI.SetNavigation(old.backToMenu, old.continueToMenu);
@@ -1208,7 +1208,7 @@ public class GUI2D : MonoBehaviour {
 			yield return Instance.StartCoroutine(CloseCreditsGUI());
 		}
 		
-		creditsGUI = Instantiate(p_CreditsGUI) as CreditsGUI;
+		creditsGUI = Instantiate(p_CreditsGUI);
 		creditsGUI.Init();
 		guis.Add(creditsGUI);
 		if(!ReferenceEquals(old, null)) creditsGUI.SetNavigation(old.backToMenu, old.continueToMenu);
@@ -1241,7 +1241,7 @@ public class GUI2D : MonoBehaviour {
 			yield return Instance.StartCoroutine(CloseYesNoGUI());
 		}
 		
-		yesNoGUI = Instantiate(p_YesNoGUI) as YesNoGUI;
+		yesNoGUI = Instantiate(p_YesNoGUI);
 		yesNoGUI.Init(desc, btnYes, btnNo, actionYes, actionNo);
 		guis.Add(yesNoGUI);
 
@@ -1281,7 +1281,7 @@ public class GUI2D : MonoBehaviour {
 	public void PlayFX_YellowButtonShine(Transform btn)
 	{
 		// A new particle system is created on every call and is not tracked here.
-		ParticleSystem ps = Instantiate(p_fxYellowButtonShine) as ParticleSystem;
+		ParticleSystem ps = Instantiate(p_fxYellowButtonShine);
 		// The button must have at least one child. The effect is placed 5 units nearer the camera
 		// than that child so it draws over the button.
 		ps.transform.position = (btn.GetChild(0).position + new Vector3(0,0,-5));

@@ -245,7 +245,7 @@ public class GameLogic : MonoBehaviour
             ghost.transform.parent = transform;
             ghost.SetGhostData(MultiplayerVersusGUI.selectedGhostData);
 
-            var gl = (GameObject)Instantiate(Resources.Load<GameObject>("MultiplayerFinishLine"));
+            var gl = Instantiate(Resources.Load<GameObject>("MultiplayerFinishLine"));
             gl.transform.position = new Vector3(0, 0, MULTIPLAYER_FINNISH_LINE);
         }
         else

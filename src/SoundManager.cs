@@ -377,7 +377,7 @@ public class SoundManager : MonoBehaviour {
 			return null;
 		}
 
-		AudioSource source = (AudioSource)Instantiate(clip);
+		AudioSource source = Instantiate(clip);
 		source.transform.parent = this.transform;
 		source.transform.position = pos;
 		source.volume *= volume;

@@ -129,8 +129,8 @@ public class BarrierGenerator : MonoBehaviour
         return barrierpool.Spawn();
     }
 
-    void DeSpawn(GameObject car)
+    void DeSpawn(GameObject barrier)
     {
-        barrierpool.DeSpawn(car);
+        barrierpool.DeSpawn(barrier);
     }
 }

@@ -213,7 +213,7 @@ public class GameLogic : MonoBehaviour
 
         User.PlayCount++;
         MissionSystem.OnResetLastMatchData();
-        SoundManager.Instance.PlayAmbient((SoundManager.eAmbientType)(RoadGenerator.Instance.levelData.LevelType == eLevel.TropicalStorm ? 1 : 0));
+        SoundManager.Instance.PlayAmbient(RoadGenerator.Instance.levelData.LevelType == eLevel.TropicalStorm ? SoundManager.eAmbientType.Storm : SoundManager.eAmbientType.Normal);
 
         var bikeData = BikeDatas.GetBikeDataByID((eBike)User.SelectedBike);
         bikeScoreMultiplier = bikeData.ScoreMultiplier;
@@ -277,14 +277,14 @@ public class GameLogic : MonoBehaviour
         else
             t = GameModeSelectorGUI.multiplayerSeed - 1;
 
-        var tmp = MULTIPLAYER_RANDOM_SEEDS[t];
-        GhostData.Load(tmp);
-        Debug.LogError("Random Seed: " + tmp);
+        var seed = MULTIPLAYER_RANDOM_SEEDS[t];
+        GhostData.Load(seed);
+        Debug.LogError("Random Seed: " + seed);
 
         var list = new List<GhostData>();
         for (int i = 0; i < GhostData.ghostDatas.Count; i++)
         {
-            if (GhostData.ghostDatas[i].randomSeed == tmp)
+            if (GhostData.ghostDatas[i].randomSeed == seed)
             {
                 list.Add(GhostData.ghostDatas[i]);
             }
@@ -299,7 +299,7 @@ public class GameLogic : MonoBehaviour
             return 1;
         });
 
-        var avg = PlayerPrefs.GetFloat("MULTIPLAYER_AVERAGE_" + tmp);
+        var avg = PlayerPrefs.GetFloat("MULTIPLAYER_AVERAGE_" + seed);
 
         var closestTimeIndex = 0;
         closestTimeIndex = 0;
@@ -323,7 +323,7 @@ public class GameLogic : MonoBehaviour
         // traffic matches.
         if (upper <= lower)
         {
-            GhostData.ghostDatas[0].randomSeed = tmp;
+            GhostData.ghostDatas[0].randomSeed = seed;
 
             return GhostData.ghostDatas[0];
         }
@@ -341,33 +341,33 @@ public class GameLogic : MonoBehaviour
         // wheelie time nor the wheelie mission event.
         wheely = wheely && highspeed;
 
-        float tmp = 1f;
+        float scoreMult = 1f;
 
         // Factors multiply. For example, reverse lane, wheelie and high speed together give 2 * 2
         // * 5 = 20 before the bike and mode factors.
-        tmp *= (reverseLine ? reverseLineMultiplier : 1f)
+        scoreMult *= (reverseLine ? reverseLineMultiplier : 1f)
             * (wheely ? WHEELY_SCORE_MULTIPLIER : 1f)
             * (highspeed ? HISPEED_SCORE_MULTIPLIER : 1f);
 
-        tmp *= bikeScoreMultiplier;
+        scoreMult *= bikeScoreMultiplier;
 
         if (User.GameMode == eGameMode.Reverse)
-            tmp *= twoWayModeMultiplier;
+            scoreMult *= twoWayModeMultiplier;
         if (User.GameMode == eGameMode.Police)
-            tmp *= (policeModeMultiplier + policeLevel * 0.25f);
+            scoreMult *= (policeModeMultiplier + policeLevel * 0.25f);
 
         // Buffs and the skill are added after every multiplier. A +10 buff therefore lifts a base
         // of 1 to 11, but a base of 20 only to 30.
         if (BuffManager.Instance.IsBuffActive(BuffManager.Buff.eType.scoreMultiplierPlus10))
-            tmp += 10;
+            scoreMult += 10;
         if (BuffManager.Instance.IsBuffActive(BuffManager.Buff.eType.scoreMultiplierPlus20))
-            tmp += 20;
+            scoreMult += 20;
 
-        tmp += SkillTreeManager.Instance.GetVal(SkillTreeManager.Skill.eType.extraScoreMultiplier);
+        scoreMult += SkillTreeManager.Instance.GetVal(SkillTreeManager.Skill.eType.extraScoreMultiplier);
 
         // Score accrues only on the clean distance gained since the last call. distance_clean must
         // be stored at the end of this method, or the same stretch is scored twice.
-        var scoreAdd = (c_distance_clean - distance_clean) * tmp;
+        var scoreAdd = (c_distance_clean - distance_clean) * scoreMult;
 
         score += scoreAdd * (1f + SkillTreeManager.Instance.GetVal(SkillTreeManager.Skill.eType.extraScore));
 
@@ -409,11 +409,11 @@ public class GameLogic : MonoBehaviour
         MissionSystem.SetIngameParams(prs);
 
 
-        var multiplayerHelper = 1f;
+        var highspeedMultip = 1f;
         if (BuffManager.Instance.IsBuffActive(BuffManager.Buff.eType.highspeedTime2x))
-            multiplayerHelper = 2;
+            highspeedMultip = 2;
         if (BuffManager.Instance.IsBuffActive(BuffManager.Buff.eType.highspeedTime3x))
-            multiplayerHelper = 3;
+            highspeedMultip = 3;
 
         MissionSystem.OnEvent(MissionSystem.Mission.eType.driveDistance, c_distance - distance);
 
@@ -422,11 +422,11 @@ public class GameLogic : MonoBehaviour
         if (wheely)
             MissionSystem.OnEvent(MissionSystem.Mission.eType.wheelieTime, Time.deltaTime * wheelyMultip);
         if (highspeed)
-            MissionSystem.OnEvent(MissionSystem.Mission.eType.highSpeedTime, Time.deltaTime * multiplayerHelper);
+            MissionSystem.OnEvent(MissionSystem.Mission.eType.highSpeedTime, Time.deltaTime * highspeedMultip);
         MissionSystem.OnEvent(MissionSystem.Mission.eType.combo, comboMult, false);
 
         if (GUI2D.Instance.GetHUD() != null)
-            GUI2D.Instance.GetHUD().UpdateScores((int)score, (int)c_distance, (int)comboScore, comboMult, tmp, comboTimer / comboTime, wheelyTime, reverseLineTime, User.GameMode == eGameMode.Police);
+            GUI2D.Instance.GetHUD().UpdateScores((int)score, (int)c_distance, (int)comboScore, comboMult, scoreMult, comboTimer / comboTime, wheelyTime, reverseLineTime, User.GameMode == eGameMode.Police);
 
         // Stored last so the mission distance delta above and the next call both measure from this
         // frame.
@@ -557,7 +557,7 @@ public class GameLogic : MonoBehaviour
         Dictionary<string, string> analPars = new Dictionary<string, string>();
         analPars.Add("Distance", (((int)distance / 1000)).ToString());
         // Analytics values are bucketed: distance in km, cash to hundreds, score to ten-thousands.
-        analPars.Add("Cash", (((int)(cash / 100)) * 100).ToString());
+        analPars.Add("Cash", ((cash / 100) * 100).ToString());
         analPars.Add("Score", (((int)(score / 10000)) * 10000).ToString());
         PluginManager.analytics.TrackEvent(eEvent.Die, analPars);
 
@@ -565,7 +565,7 @@ public class GameLogic : MonoBehaviour
         {
             analPars = new Dictionary<string, string>();
             analPars.Add("Distance", (((int)distance / 1000)).ToString());
-            analPars.Add("Cash", (((int)(cash / 100)) * 100).ToString());
+            analPars.Add("Cash", ((cash / 100) * 100).ToString());
             analPars.Add("Score", (((int)(score / 10000)) * 10000).ToString());
             analPars.Add("HitObject", hitObjectName == null ? "x" : hitObjectName);
             PluginManager.analytics.TrackEvent(eEvent.DiePoliceChase, analPars);

@@ -365,19 +365,19 @@ public class SoundManager : MonoBehaviour {
 	/// The clone keeps the template's 3D settings, its volume scaled by volume. With dontDestroy the
 	/// source is neither timed nor tracked.
 	/// </summary>
-	public AudioSource Play3D(AudioSource clip, Vector3 pos, float volume, int loop ,bool dontDestroy = false)
+	public AudioSource Play3D(AudioSource template, Vector3 pos, float volume, int loop ,bool dontDestroy = false)
 	{
 		if (!User.SoundEnabled)
 		{
 			return null;
 		}
 		
-		if (clip == null)
+		if (template == null)
 		{
 			return null;
 		}
 
-		AudioSource source = Instantiate(clip);
+		AudioSource source = Instantiate(template);
 		source.transform.parent = this.transform;
 		source.transform.position = pos;
 		source.volume *= volume;
@@ -391,7 +391,7 @@ public class SoundManager : MonoBehaviour {
 		if(!dontDestroy)
 		{
 			if(loop > 0)
-				Destroy(source.gameObject, clip.clip.length*loop);
+				Destroy(source.gameObject, template.clip.length*loop);
 			sources3D.Add(source);
 		}
 		return source;

@@ -452,7 +452,7 @@ public class BikeController : MonoBehaviour
 		isNitro = false;
 
 		if (User.GameMode == eGameMode.Multiplayer) {
-			if (transform.position.z >= 5000f && !isFinished) {
+			if (transform.position.z >= GameLogic.MULTIPLAYER_FINNISH_LINE && !isFinished) {
 				isFinished = true;
 				SaveRecordedMotion();
 				StartCoroutine(GameLogic.Instance.OnMultiplayerFinished());
@@ -722,7 +722,7 @@ public class BikeController : MonoBehaviour
 
         // A crash past the 5000 finish line resumes at 5010 so the finish check in Update still
         // sees the bike as over the line.
-        if (transform.position.z >= 5000f)
+        if (transform.position.z >= GameLogic.MULTIPLAYER_FINNISH_LINE)
             oPos.z = 5010f;
 
         transform.position = oPos;
@@ -824,7 +824,7 @@ public class BikeController : MonoBehaviour
 		if (dontUpdateSound)
 			return;
 		if (User.GameMode == eGameMode.Multiplayer) {
-			if (transform.position.z > 5000f && !audio_EngineLoop.isPlaying) {
+			if (transform.position.z > GameLogic.MULTIPLAYER_FINNISH_LINE && !audio_EngineLoop.isPlaying) {
 				return;
 			}
 		}

@@ -72,7 +72,7 @@ public class CarGenerator : MonoBehaviour {
 			float trafficAmount = 0;
 			if(User.GameMode == eGameMode.Multiplayer)
 			{
-				return 75;
+				return GameLogic.MULTIPLAYER_MIN_TRAFFIC_DISTANCE;
 			}
 			trafficAmount = BikeController.Instance.GetDistance()/distanceToDoubleTraffic * 0.5f;
 			// In a jam the traffic amount is boosted 2.5x and capped at 0.3, but once it passes
@@ -105,7 +105,7 @@ public class CarGenerator : MonoBehaviour {
 			float trafficAmount = 0;
 			if(User.GameMode == eGameMode.Multiplayer)
 			{
-				return 200;
+				return GameLogic.MULTIPLAYER_MAX_TRAFFIC_DISTANCE;
 			}
 			trafficAmount = BikeController.Instance.GetDistance()/distanceToDoubleTraffic * 0.5f;
 			if ((Backward && GameLogic.Instance.isTrafficJamBackward) || ( !Backward && GameLogic.Instance.isTrafficJam)) 
@@ -145,12 +145,12 @@ public class CarGenerator : MonoBehaviour {
 			carDummies = new List<CarDummy>();
 			// Multiplayer plans its whole traffic up to 5000 in advance from zzRandom, so every
 			// player sees the same car sequence only if they share the seed.
-			while(dist<5000)
+			while(dist<GameLogic.MULTIPLAYER_FINNISH_LINE)
 			{
 				dist+=lastDistance;
 				CarDummy cd = new CarDummy();
 				cd.pos = dist;
-				cd.speed = GameLogic.Instance.zzRandom.Range(28,30);
+				cd.speed = GameLogic.Instance.zzRandom.Range(GameLogic.MULTIPLAYER_MIN_TRAFFIC_SPEED, GameLogic.MULTIPLAYER_MAX_TRAFFIC_SPEED);
 				carDummies.Add(cd);
 				lastDistance = GameLogic.Instance.zzRandom.Range(MinD, MaxD);
 			}
@@ -203,8 +203,7 @@ public class CarGenerator : MonoBehaviour {
 		else
 			lastDistance = MaxD * 2;
 		// The lessTraffic skill lengthens the gap; a value of 0.2 divides it by 0.8.
-		float blevel = 1f - SkillTreeManager.Instance.GetVal(SkillTreeManager.Skill.eType.lessTraffic);
-		lastDistance /= blevel;
+		lastDistance /= 1f - SkillTreeManager.Instance.GetVal(SkillTreeManager.Skill.eType.lessTraffic);
 
 		currentCars.Add (lastCar);
 		//posunkut mu trochu rychlost

@@ -261,7 +261,7 @@ public class GhostData
                 ghostsForSeed.Add(GhostData.ghostDatas[i]);
             }
         }
-        if (ghostsForSeed.Count <= 50)
+        if (ghostsForSeed.Count <= GameLogic.MULTIPLAYER_MAX_GHOSTS_PER_SEED)
         {
             return;
         }

@@ -376,10 +376,10 @@ public class Game : MonoBehaviour {
 
 		// Calculate time to send the recharge message
 		float seconds = User.GetRechargeCountdown();
-		float currentLives = 6 - User.Lives - 1;
+		float currentLives = User.MAX_LIVES - User.Lives - 1;
 		if(currentLives < 0) { currentLives = 0; }
 		seconds += currentLives * User.LIVES_RECHARGE_TIME;
-		if(User.Lives >= 6 || User.HasPremiumIAP) { seconds = 0; }
+		if(User.Lives >= User.MAX_LIVES || User.HasPremiumIAP) { seconds = 0; }
 		if(seconds > 0) {
 			PluginManager.core.SendLocalNotification(seconds, Localization.Localize("NOTI_Recharged"), CoreManager.eNotificationRepeatInterval.None);
 		}

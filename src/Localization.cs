@@ -206,7 +206,7 @@ public class Localization:MonoBehaviour
         // Clears the cached font and material, so the next GetFont loads the one for the new
         // language.
         ResetFont();
-        SetLanguage((Language.eLanguage)(int)this.currentLanguageId);
+        SetLanguage(this.currentLanguageId);
 
     }
 
@@ -220,8 +220,7 @@ public class Localization:MonoBehaviour
     /// </summary>
     public static string Localize(string key)
     {
-        string LOCALIZEDTXT = string.Empty;
-        return LOCALIZEDTXT + string.Empty + Instance.currentLanguage.GetWord(key);
+        return string.Empty + Instance.currentLanguage.GetWord(key);
     }
     /// <summary>
     /// This cache does not depend on the language. After a language change, ResetFont must run

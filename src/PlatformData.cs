@@ -21,9 +21,9 @@ public class PlatformData
 			// diagonal distance in pixels
 			float dist = Mathf.Sqrt(width*width+height*height);
 
-			float ppi = dist / Screen.dpi;
+			float diagonalInches = dist / Screen.dpi;
 
-			return ppi >= 6;
+			return diagonalInches >= 6;
 		}
 	}
 

@@ -17,7 +17,7 @@ public class BikeUpgradeGUI : MonoBehaviour {
 	public TextMesh txt_price_Handling;
 	public TextMesh txt_price_Fuel;
 
-	const int MAX_LEVEL = 4;
+	const int MAX_LEVEL = User.MAX_UPGRADE;
 
 	public void RefreshGUI(BikeData data) {
 		Refresh(data.BikeType, eUpgrade.speed, btn_upgradeBike_Speed, txt_level_Speed, txt_price_Speed);

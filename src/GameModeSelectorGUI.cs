@@ -153,7 +153,7 @@ public class GameModeSelectorGUI : GUI_Base
 	private void RefreshEnergy ()
 	{
 		int lives = User.Lives;
-		int maxLives = 6;
+		int maxLives = User.MAX_LIVES;
 		// Lives above maxLives clamp the bar to full, e.g. 8 lives gives 8/6, shown as 1.0. Zero
 		// lives gives an empty bar.
 		float progress = Mathf.Clamp01 ((float)lives / (float)maxLives);

@@ -123,10 +123,8 @@ public TextMesh txt_weekendSaleRemainingTime;
 
     public void Init()
     {
-		Debug.Log ("User.SelectedBike: " + ((int)User.SelectedBike).ToString ());
+		Debug.Log ("User.SelectedBike: " + User.SelectedBike.ToString ());
         TopBarGUI.activeGUIID = GUI2D.eID.garage;
-
-		var zzpp = PluginManager.Instance != null;
 
 		PluginManager.social.Login(eSocialAdapter.GooglePlayServices);
 
@@ -160,7 +158,7 @@ public TextMesh txt_weekendSaleRemainingTime;
 
 		User.SelectedBike = (int)BikeDatas.datas [SelectedBike].BikeType;
 
-		Debug.Log ("User.SelectedBike: " + ((int)User.SelectedBike).ToString ());
+		Debug.Log ("User.SelectedBike: " + User.SelectedBike.ToString ());
 
 		RefreshBike ();
 
@@ -319,8 +317,7 @@ public TextMesh txt_weekendSaleRemainingTime;
 		if (selectedBike != null)
 			Destroy (selectedBike.gameObject);
 
-		Bike loadBikeTmp = Resources.Load<Bike>(BikeDatas.datas[SelectedBike].PrefabName);
-		selectedBike = Instantiate(loadBikeTmp);
+		selectedBike = Instantiate(Resources.Load<Bike>(BikeDatas.datas[SelectedBike].PrefabName));
 		selectedBike.transform.position = Vector3.zero;
 		selectedBike.transform.rotation = Quaternion.Euler(0, 0, 0);
 
@@ -743,9 +740,9 @@ public TextMesh txt_weekendSaleRemainingTime;
 		{
             SoundManager.Instance.Play2D(SoundManager.eSoundClip2D.GUI_Button_01);
             PluginManager.social.ReportAchievement(eAchievement.UpgradeBike, 100f);
-            if (User.GetBikeLevel((eBike)User.SelectedBike, eUpgrade.speed) == 4 && 
-                User.GetBikeLevel((eBike)User.SelectedBike, eUpgrade.handling) == 4 && 
-                User.GetBikeLevel((eBike)User.SelectedBike, eUpgrade.brake) == 4)
+            if (User.GetBikeLevel((eBike)User.SelectedBike, eUpgrade.speed) == User.MAX_UPGRADE && 
+                User.GetBikeLevel((eBike)User.SelectedBike, eUpgrade.handling) == User.MAX_UPGRADE && 
+                User.GetBikeLevel((eBike)User.SelectedBike, eUpgrade.brake) == User.MAX_UPGRADE)
             {
                 PluginManager.social.ReportAchievement(eAchievement.UpgradeBikeMax, 100f);
             }
@@ -777,9 +774,9 @@ public TextMesh txt_weekendSaleRemainingTime;
 		{
             SoundManager.Instance.Play2D(SoundManager.eSoundClip2D.GUI_Button_01);
             PluginManager.social.ReportAchievement(eAchievement.UpgradeBike, 100f);
-            if (User.GetBikeLevel((eBike)User.SelectedBike, eUpgrade.speed) == 4 && 
-                User.GetBikeLevel((eBike)User.SelectedBike, eUpgrade.handling) == 4 && 
-                User.GetBikeLevel((eBike)User.SelectedBike, eUpgrade.brake) == 4)
+            if (User.GetBikeLevel((eBike)User.SelectedBike, eUpgrade.speed) == User.MAX_UPGRADE && 
+                User.GetBikeLevel((eBike)User.SelectedBike, eUpgrade.handling) == User.MAX_UPGRADE && 
+                User.GetBikeLevel((eBike)User.SelectedBike, eUpgrade.brake) == User.MAX_UPGRADE)
             {
                 PluginManager.social.ReportAchievement(eAchievement.UpgradeBikeMax, 100f);
             }
@@ -811,9 +808,9 @@ public TextMesh txt_weekendSaleRemainingTime;
 		{
             SoundManager.Instance.Play2D(SoundManager.eSoundClip2D.GUI_Button_01);
             PluginManager.social.ReportAchievement(eAchievement.UpgradeBike, 100f);
-            if (User.GetBikeLevel((eBike)User.SelectedBike, eUpgrade.speed) == 4 && 
-                User.GetBikeLevel((eBike)User.SelectedBike, eUpgrade.handling) == 4 && 
-                User.GetBikeLevel((eBike)User.SelectedBike, eUpgrade.brake) == 4)
+            if (User.GetBikeLevel((eBike)User.SelectedBike, eUpgrade.speed) == User.MAX_UPGRADE && 
+                User.GetBikeLevel((eBike)User.SelectedBike, eUpgrade.handling) == User.MAX_UPGRADE && 
+                User.GetBikeLevel((eBike)User.SelectedBike, eUpgrade.brake) == User.MAX_UPGRADE)
             {
                 PluginManager.social.ReportAchievement(eAchievement.UpgradeBikeMax, 100f);
             }

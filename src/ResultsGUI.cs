@@ -456,7 +456,7 @@ public class ResultsGUI : GUI_Base
             SoundManager.Instance.Play2D(SoundManager.eSoundClip2D.GUI_Button_01);
             PluginManager.social.ReportAchievement(eAchievement.UpgradeBike, 100.0f);
             // Level 4 in speed, handling and brake counts as a fully upgraded bike.
-            if (User.GetBikeLevel((eBike)User.SelectedBike, eUpgrade.speed) == 4 && User.GetBikeLevel((eBike)User.SelectedBike, eUpgrade.handling) == 4 && User.GetBikeLevel((eBike)User.SelectedBike, eUpgrade.brake) == 4)
+            if (User.GetBikeLevel((eBike)User.SelectedBike, eUpgrade.speed) == User.MAX_UPGRADE && User.GetBikeLevel((eBike)User.SelectedBike, eUpgrade.handling) == User.MAX_UPGRADE && User.GetBikeLevel((eBike)User.SelectedBike, eUpgrade.brake) == User.MAX_UPGRADE)
             {
                 PluginManager.social.ReportAchievement(eAchievement.UpgradeBikeMax, 100.0f);
             }
@@ -486,7 +486,7 @@ public class ResultsGUI : GUI_Base
         {
             SoundManager.Instance.Play2D(SoundManager.eSoundClip2D.GUI_Button_01);
             PluginManager.social.ReportAchievement(eAchievement.UpgradeBike, 100.0f);
-            if (User.GetBikeLevel((eBike)User.SelectedBike, eUpgrade.speed) == 4 && User.GetBikeLevel((eBike)User.SelectedBike, eUpgrade.handling) == 4 && User.GetBikeLevel((eBike)User.SelectedBike, eUpgrade.brake) == 4)
+            if (User.GetBikeLevel((eBike)User.SelectedBike, eUpgrade.speed) == User.MAX_UPGRADE && User.GetBikeLevel((eBike)User.SelectedBike, eUpgrade.handling) == User.MAX_UPGRADE && User.GetBikeLevel((eBike)User.SelectedBike, eUpgrade.brake) == User.MAX_UPGRADE)
             {
                 PluginManager.social.ReportAchievement(eAchievement.UpgradeBikeMax, 100.0f);
             }
@@ -514,7 +514,7 @@ public class ResultsGUI : GUI_Base
         {
             SoundManager.Instance.Play2D(SoundManager.eSoundClip2D.GUI_Button_01);
             PluginManager.social.ReportAchievement(eAchievement.UpgradeBike, 100.0f);
-            if (User.GetBikeLevel((eBike)User.SelectedBike, eUpgrade.speed) == 4 && User.GetBikeLevel((eBike)User.SelectedBike, eUpgrade.handling) == 4 && User.GetBikeLevel((eBike)User.SelectedBike, eUpgrade.brake) == 4)
+            if (User.GetBikeLevel((eBike)User.SelectedBike, eUpgrade.speed) == User.MAX_UPGRADE && User.GetBikeLevel((eBike)User.SelectedBike, eUpgrade.handling) == User.MAX_UPGRADE && User.GetBikeLevel((eBike)User.SelectedBike, eUpgrade.brake) == User.MAX_UPGRADE)
             {
                 PluginManager.social.ReportAchievement(eAchievement.UpgradeBikeMax, 100.0f);
             }

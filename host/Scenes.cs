@@ -1,5 +1,5 @@
 // The game's two scenes as the engine would load them: the objects each holds and the scene data
-// a job needs (lane positions, the pool's car types, arrays a screen indexes). Every other
+// the scripts need (lane positions, the pool's car types, arrays a screen indexes). Every other
 // serialized field is left to the engine stand-in's blank placeholders.
 using System;
 using System.Collections;

@@ -650,7 +650,7 @@ namespace UnityEngine {
 
 		// ---------- scene-data placeholders ----------
 
-		/// <summary>Fills each null serialized engine-object field of the components under root with a blank placeholder (see ENGINE.md "Scene data").</summary>
+		/// <summary>Fills each null serialized engine-object field of the components under root with a blank placeholder.</summary>
 		public static void FillPlaceholders(GameObject root) {
 			s_Suspend++;
 			try {

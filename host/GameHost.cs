@@ -22,28 +22,28 @@ public static class GameHost {
 
 	/// <summary>Runs one command line; prints why when it cannot be carried out.</summary>
 	public static void Run(string line) {
-		string[] a = line.Trim().Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
-		if (a.Length == 0 || a[0].StartsWith("#")) return;
+		string[] words = line.Trim().Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0 || words[0].StartsWith("#")) return;
 		Console.WriteLine("> " + line.Trim());
 		try {
-			switch (a[0]) {
-			case "tap": Tap(a[1]); break;
-			case "hold": Hold(a[1], a.Length > 2 ? int.Parse(a[2]) : 1); break;
-			case "key": Key(a[1], a.Length > 2 ? int.Parse(a[2]) : 1); break;
-			case "tilt": EngineHost.SetAcceleration(new Vector3(F(a[1]), 0, 0)); break;
-			case "wait": EngineHost.Run(F(a[1])); break;
+			switch (words[0]) {
+			case "tap": Tap(words[1]); break;
+			case "hold": Hold(words[1], words.Length > 2 ? int.Parse(words[2]) : 1); break;
+			case "key": Key(words[1], words.Length > 2 ? int.Parse(words[2]) : 1); break;
+			case "tilt": EngineHost.SetAcceleration(new Vector3(ParseFloat(words[1]), 0, 0)); break;
+			case "wait": EngineHost.Run(ParseFloat(words[1])); break;
 			case "leave": EngineHost.SendApplicationFocus(false); EngineHost.SendApplicationPause(true); EngineHost.Step(); break;
 			case "return": EngineHost.SendApplicationPause(false); EngineHost.SendApplicationFocus(true); EngineHost.Step(); break;
 			case "state": Console.WriteLine(State()); break;
 			case "quit": quit = true; break;
-			default: Console.WriteLine("unknown command: " + a[0]); break;
+			default: Console.WriteLine("unknown command: " + words[0]); break;
 			}
 		} catch (Exception e) when (!(e is OutOfMemoryException)) {
 			Console.WriteLine("cannot " + line.Trim() + ": " + e.Message);
 		}
 	}
 
-	static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+	static float ParseFloat(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
 	/// <summary>The active object NAME on the topmost open screen, else on the top bar, else outside the screens;
 	/// PARENT/NAME is the active object NAME under the object PARENT. Waits up to 5 s for a screen that is still coming in.</summary>

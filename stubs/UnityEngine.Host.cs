@@ -386,8 +386,8 @@ namespace UnityEngine {
 
 		static string MethodName(IEnumerator routine) {
 			string n = routine.GetType().Name;
-			int a = n.IndexOf('<'), b = n.IndexOf('>');
-			return a >= 0 && b > a ? n.Substring(a + 1, b - a - 1) : n;
+			int open = n.IndexOf('<'), close = n.IndexOf('>');
+			return open >= 0 && close > open ? n.Substring(open + 1, close - open - 1) : n;
 		}
 
 		internal static void StopCoroutine(Coroutine co) {

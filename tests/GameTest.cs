@@ -15,7 +15,7 @@ public abstract class GameTest {
 	static readonly string dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
 	static readonly string[] sdkNamespaces = { "Prime31", "Facebook.Unity", "UnityEngine.Purchasing", "UnityEngine.Purchasing.Security", "UnityEngine.Advertisements", "EZCameraShake" };
 	static readonly Assembly[] cloned = { typeof(Game).Assembly, typeof(EngineHost).Assembly, typeof(List<>).Assembly, typeof(HashSet<>).Assembly };
-	static Dictionary<FieldInfo, object> first;
+	static Dictionary<FieldInfo, object> launchStatics;
 
 	protected GameTest() {
 		if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
@@ -25,14 +25,14 @@ public abstract class GameTest {
 	/// <summary>The statics as a new process has them, on this test's persistentDataPath.</summary>
 	static void RestoreStatics() {
 		EngineHost.SetPersistentDataPath(dataPath);
-		if (first == null) {
+		if (launchStatics == null) {
 			Type[] types = typeof(Game).Assembly.GetTypes().Concat(typeof(EngineHost).Assembly.GetTypes().Where(t => sdkNamespaces.Contains(t.Namespace)))
 				.Where(t => !t.ContainsGenericParameters).ToArray();
 			foreach (Type t in types) RuntimeHelpers.RunClassConstructor(t.TypeHandle);
-			first = types.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			launchStatics = types.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				.Where(f => !f.IsLiteral).ToDictionary(f => f, f => Clone(f.GetValue(null), new Dictionary<object, object>(ReferenceEqualityComparer.Instance)));
 		} else {
-			foreach (var kv in first) {
+			foreach (var kv in launchStatics) {
 				object v = Clone(kv.Value, new Dictionary<object, object>(ReferenceEqualityComparer.Instance));
 				if (!kv.Key.IsInitOnly) kv.Key.SetValue(null, v);
 				else if (v != null && !kv.Key.FieldType.IsValueType) CopyFields(v, kv.Key.GetValue(null));

@@ -26,28 +26,28 @@ public class ScoringTests : GameTest {
 	public void ComboPaysItsScoreTimesItsLengthWhenItsTimeRunsOut() {
 		StartInGarage();
 		User.MissionLevel = 7;
-		int score = MissionSystem.GetActualLevel().missions.FindIndex(m => m.type == MissionSystem.Mission.eType.score);
+		int scoreMission = MissionSystem.GetActualLevel().missions.FindIndex(m => m.type == MissionSystem.Mission.eType.score);
 		EnterRace();
 		NearMisses(3);
 		Run("tap btnPause");
-		float before = MissionSystem.missionParams[score];
+		float before = MissionSystem.missionParams[scoreMission];
 		Run("wait 6");
-		Assert.Equal(before + 3 * 100 * 3, MissionSystem.missionParams[score]);
+		Assert.Equal(before + 3 * 100 * 3, MissionSystem.missionParams[scoreMission]);
 	}
 
 	[Fact]
 	public void AComboPendingWhenTheRunEndsIsNotScored() {
 		StartInGarage();
 		User.MissionLevel = 7;
-		int score = MissionSystem.GetActualLevel().missions.FindIndex(m => m.type == MissionSystem.Mission.eType.score);
+		int scoreMission = MissionSystem.GetActualLevel().missions.FindIndex(m => m.type == MissionSystem.Mission.eType.score);
 		EnterRace();
 		NearMisses(3);
 		GameLogic.Instance.StartCoroutine(GameLogic.Instance.OnDie("Car"));
 		Run("wait 3");
 		Assert.NotNull(Screen<MissionGUI>());
-		float after = MissionSystem.missionParams[score];
+		float after = MissionSystem.missionParams[scoreMission];
 		Run("wait 5");
-		Assert.Equal(after, MissionSystem.missionParams[score]);
+		Assert.Equal(after, MissionSystem.missionParams[scoreMission]);
 	}
 
 	[Fact]

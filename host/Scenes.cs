@@ -83,8 +83,7 @@ public static class Scenes {
 		GameObject guiCam = new GameObject("GUICamera");
 		guiCam.AddComponent<Camera>();
 		GUI2D gui = guiCam.AddComponent<GUI2D>();
-		GameObject game = new GameObject("Game");
-		game.AddComponent<Game>();
+		new GameObject("Game").AddComponent<Game>();
 		new GameObject("PluginManager").AddComponent<PluginManager>();
 		new GameObject("IPodMusicPlugin").AddComponent<IPodMusicPlugin>();
 
@@ -235,7 +234,7 @@ public static class Scenes {
 	static void Arr(Component owner, string field, int n) {
 		FieldInfo f = owner.GetType().GetField(field);
 		Type et = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.GetGenericArguments()[0];
-		IList list = f.FieldType.IsArray ? (IList)Array.CreateInstance(et, n) : (IList)Activator.CreateInstance(f.FieldType);
+		IList list = f.FieldType.IsArray ? Array.CreateInstance(et, n) : (IList)Activator.CreateInstance(f.FieldType);
 		for (int i = 0; i < n; i++) {
 			object v;
 			if (et == typeof(Material)) v = new Material((Shader)null);

@@ -272,7 +272,7 @@ namespace UnityEngine {
 				case "java.util.List.get":
 					return ((List<AndroidJavaObject>)m_Value)[Convert.ToInt32(args[0])];
 				case "android.content.pm.PackageInfo.packageName":
-					return (string)m_Value;
+					return m_Value;
 			}
 			throw new AndroidJavaException("java.lang.NoSuchMethodError: " + m_Class + "." + member);
 		}

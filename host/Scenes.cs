@@ -121,13 +121,13 @@ public static class Scenes {
 		foreach (string f in new[] { "rend_inputIcons", "goLightsOff", "goLightsOn" }) Arr(gui.p_Hud, f, 3);
 		foreach (string f in new[] { "goMissionParams", "txt_missionTitles", "txt_missionValues", "goMissionCompleted", "goMissionFailed",
 			"goMissionOncomingTraffic", "goMissionPoliceChase", "goMissionWheelie", "psMissionCompleted", "progressBars" })
-			Arr(gui.p_Hud, f, 3);
+			Arr(gui.p_Hud, f, MissionSystem.MISSIONS_PER_LEVEL);
 		foreach (string f in new[] { "btn_buffs", "go_buffs_notenoughcash", "go_buffs_notSelected", "go_buffs_selected", "txt_buffs_title", "txt_buffs_price" })
 			Arr(gui.p_Hud, f, 2);
 		foreach (Transform layout in new[] { gui.p_Hud.goControlTouchOneSide, gui.p_Hud.goControlTouchTwoSides, gui.p_Hud.goControlTilt,
 			gui.p_Hud.goControlTouchOneSideManual, gui.p_Hud.goControlTiltManual })
 			foreach (string b in new[] { "TurnLeft", "TurnRight", "Brake", "Wheelie", "Acceleration" }) Child(layout, b);
-		Arr(gui.p_MissionGUI, "missions", 3);
+		Arr(gui.p_MissionGUI, "missions", MissionSystem.MISSIONS_PER_LEVEL);
 		Arr(gui.p_ResultsGUI, "upgradeTutorialIcons", 3);
 		foreach (string f in new[] { "btn_buyPack", "txt_pack_value", "txt_pack_price" }) Arr(gui.p_ShopGUI, f, ShopGUI.iapPackValues.Count);
 		Arr(gui.p_GameModeGUI, "goTypes", 2);

@@ -102,7 +102,7 @@ public class GarageTests : GameTest {
 		Assert.Equal(expected, spent);
 		Assert.DoesNotContain(PlatformData.Achievements[(int)eAchievement.UpgradeBikeMax], PlayGameServices.unlockedAchievements);
 		User.EarnCash(1000000);
-		for (int i = 0; i < 4; i++) Run("tap btn_upgradeBike_Speed", "tap btn_upgradeBike_Fuel", "wait 1");
+		for (int i = 0; i < User.MAX_UPGRADE; i++) Run("tap btn_upgradeBike_Speed", "tap btn_upgradeBike_Fuel", "wait 1");
 		Assert.Contains(PlatformData.Achievements[(int)eAchievement.UpgradeBikeMax], PlayGameServices.unlockedAchievements);
 	}
 

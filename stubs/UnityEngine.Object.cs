@@ -331,7 +331,7 @@ namespace UnityEngine {
 		public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { m_LocalRotation = Quaternion.Euler(value); } }
 
 		public Vector3 lossyScale {
-			get { return ReferenceEquals(m_Parent, null) ? m_LocalScale : Mul(m_Parent.lossyScale, m_LocalScale); }
+			get { return ReferenceEquals(m_Parent, null) ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); }
 		}
 
 		public Vector3 position {
@@ -412,7 +412,7 @@ namespace UnityEngine {
 		}
 
 		public Vector3 TransformPoint(Vector3 p) {
-			return position + rotation * Mul(lossyScale, p);
+			return position + rotation * Vector3.Scale(lossyScale, p);
 		}
 
 		public Vector3 InverseTransformPoint(Vector3 p) {
@@ -445,10 +445,6 @@ namespace UnityEngine {
 			float n = q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w;
 			if (n == 0f) return Quaternion.identity;
 			return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
-		}
-
-		static Vector3 Mul(Vector3 a, Vector3 b) {
-			return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
 		}
 
 		static Vector3 Div(Vector3 a, Vector3 b) {

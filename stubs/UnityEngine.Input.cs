@@ -30,14 +30,6 @@ namespace UnityEngine {
 			Input.s_Acceleration = acceleration;
 		}
 
-		/// <summary>A tap: press at position for one frame, release for one frame.</summary>
-		public static void Tap(Vector3 position) {
-			SetMouse(position, true);
-			Step();
-			SetMouse(position, false);
-			Step();
-		}
-
 		/// <summary>Physics2D.Raycast from this screen point (within 1 px) hits target while it is active in the hierarchy (and its 2D colliders, if any, are enabled).</summary>
 		public static void RegisterHit(Vector2 screenPos, Transform target) {
 			s_Hits.Add(new KeyValuePair<Vector2, Transform>(screenPos, target));

@@ -225,12 +225,6 @@ namespace UnityEngine {
 			return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(h));
 		}
 
-		public static Quaternion Inverse(Quaternion q) {
-			float n = q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w;
-			if (n <= 0f) return identity;
-			return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
-		}
-
 		public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
 
 		public static Quaternion Lerp(Quaternion a, Quaternion b, float t) {

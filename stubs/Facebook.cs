@@ -85,13 +85,6 @@ namespace Facebook.Unity {
 			if (callback != null)
 				callback(new FacebookShareResult());
 		}
-
-		// Test use: not initialized, logged out, nothing shared.
-		public static void Reset() {
-			IsInitialized = false;
-			AccessToken.CurrentAccessToken = null;
-			sharedLinks.Clear();
-		}
 	}
 }
 

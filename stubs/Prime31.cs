@@ -51,12 +51,6 @@ namespace Prime31 {
 			Debug.Log("Chartboost: interstitial shown at " + location);
 			ChartboostAndroidManager.RaiseFinishInterstitial(location, "close");
 		}
-
-		// Test use: back to the state before init.
-		public static void Reset() {
-			initialized = false;
-			appId = null;
-		}
 	}
 
 	public static class ChartboostAndroidManager {
@@ -161,13 +155,6 @@ namespace Prime31 {
 		public static void cancelNotification(int notificationId) {
 			scheduledNotifications.RemoveAll(n => n.id == notificationId);
 		}
-
-		// Test use: no notifications, ids start again from 1.
-		public static void Reset() {
-			scheduledNotifications.Clear();
-			lastId = 0;
-			immersiveMode = false;
-		}
 	}
 
 	public enum GPGSnapshotConflictPolicy {
@@ -255,13 +242,6 @@ namespace Prime31 {
 
 		static string SnapshotPath(string snapshotName) {
 			return Path.Combine(Application.persistentDataPath, "snapshot_" + snapshotName + ".bin");
-		}
-
-		// Test use: signed out, nothing kept (snapshot files stay where they are).
-		public static void Reset() {
-			signedIn = false;
-			submittedScores.Clear();
-			unlockedAchievements.Clear();
 		}
 	}
 

@@ -79,10 +79,6 @@ namespace UnityEngine {
 			return null;
 		}
 
-		public static T FindObjectOfType<T>() where T : Object {
-			return (T)FindObjectOfType(typeof(T));
-		}
-
 		public static T[] FindObjectsOfType<T>() where T : Object {
 			List<T> list = new List<T>();
 			foreach (Component c in EngineHost.FindComponents(typeof(T))) list.Add((T)(Object)c);
@@ -151,10 +147,6 @@ namespace UnityEngine {
 			return default(T);
 		}
 
-		public T[] GetComponentsInChildren<T>() {
-			return GetComponentsInChildren<T>(false);
-		}
-
 		public T[] GetComponentsInChildren<T>(bool includeInactive) {
 			List<T> list = new List<T>();
 			Collect(this, includeInactive, list);
@@ -191,10 +183,6 @@ namespace UnityEngine {
 			m_Components.Add(c);
 			EngineHost.Register(c);
 		}
-
-		public void SendMessage(string methodName, object value) {
-			EngineHost.SendMessage(this, methodName, value);
-		}
 	}
 
 	public class Component : Object {
@@ -203,11 +191,6 @@ namespace UnityEngine {
 
 		public GameObject gameObject { get { return m_GameObject; } }
 		public Transform transform { get { return ReferenceEquals(m_GameObject, null) ? null : m_GameObject.m_Transform; } }
-		public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
-
-		public Component GetComponent(Type type) {
-			return m_GameObject.GetComponent(type);
-		}
 
 		public T GetComponent<T>() {
 			return m_GameObject.GetComponent<T>();
@@ -219,10 +202,6 @@ namespace UnityEngine {
 
 		public T[] GetComponentsInChildren<T>(bool includeInactive) {
 			return m_GameObject.GetComponentsInChildren<T>(includeInactive);
-		}
-
-		public void SendMessage(string methodName, object value) {
-			EngineHost.SendMessage(m_GameObject, methodName, value);
 		}
 	}
 
@@ -238,8 +217,6 @@ namespace UnityEngine {
 				if (!ReferenceEquals(mb, null)) EngineHost.RefreshBehaviour(mb);
 			}
 		}
-
-		public bool isActiveAndEnabled { get { return m_Enabled && m_GameObject != null && m_GameObject.activeInHierarchy; } }
 	}
 
 	public class MonoBehaviour : Behaviour {
@@ -250,10 +227,6 @@ namespace UnityEngine {
 
 		public Coroutine StartCoroutine(IEnumerator routine) {
 			return EngineHost.StartCoroutine(this, routine, null);
-		}
-
-		public Coroutine StartCoroutine(string methodName) {
-			return StartCoroutine(methodName, null);
 		}
 
 		public Coroutine StartCoroutine(string methodName, object value) {
@@ -269,20 +242,6 @@ namespace UnityEngine {
 			foreach (Coroutine co in m_Coroutines.ToArray()) {
 				if (co.m_Method == methodName) EngineHost.StopCoroutine(co);
 			}
-		}
-
-		public void StopCoroutine(Coroutine routine) {
-			if (routine != null) EngineHost.StopCoroutine(routine);
-		}
-
-		public void StopCoroutine(IEnumerator routine) {
-			foreach (Coroutine co in m_Coroutines.ToArray()) {
-				if (co.m_Routine == routine) EngineHost.StopCoroutine(co);
-			}
-		}
-
-		public void StopAllCoroutines() {
-			foreach (Coroutine co in m_Coroutines.ToArray()) EngineHost.StopCoroutine(co);
 		}
 
 	}
@@ -315,7 +274,7 @@ namespace UnityEngine {
 	public sealed class WaitForEndOfFrame : YieldInstruction {
 	}
 
-	public class Transform : Component, IEnumerable {
+	public class Transform : Component {
 		[NonSerialized] internal Transform m_Parent;
 		[NonSerialized] internal List<Transform> m_Children = new List<Transform>();
 		[NonSerialized] internal Vector3 m_LocalPosition = new Vector3(0f, 0f, 0f);
@@ -350,8 +309,6 @@ namespace UnityEngine {
 		}
 
 		public Vector3 forward { get { return rotation * new Vector3(0f, 0f, 1f); } }
-		public Vector3 right { get { return rotation * new Vector3(1f, 0f, 0f); } }
-		public Vector3 up { get { return rotation * new Vector3(0f, 1f, 0f); } }
 
 		public Transform parent {
 			get { return m_Parent; }
@@ -363,10 +320,6 @@ namespace UnityEngine {
 		}
 
 		public int childCount { get { return m_Children.Count; } }
-
-		public void SetParent(Transform p) {
-			SetParent(p, true);
-		}
 
 		public void SetParent(Transform p, bool worldPositionStays) {
 			if (ReferenceEquals(p, m_Parent)) return;
@@ -402,25 +355,12 @@ namespace UnityEngine {
 			return t;
 		}
 
-		public bool IsChildOf(Transform p) {
-			for (Transform t = this; !ReferenceEquals(t, null); t = t.m_Parent) if (ReferenceEquals(t, p)) return true;
-			return false;
-		}
-
-		public IEnumerator GetEnumerator() {
-			return m_Children.ToArray().GetEnumerator();
-		}
-
 		public Vector3 TransformPoint(Vector3 p) {
 			return position + rotation * Vector3.Scale(lossyScale, p);
 		}
 
 		public Vector3 InverseTransformPoint(Vector3 p) {
 			return Div(Inverse(rotation) * (p - position), lossyScale);
-		}
-
-		public Vector3 TransformDirection(Vector3 d) {
-			return rotation * d;
 		}
 
 		public void Translate(Vector3 translation) {

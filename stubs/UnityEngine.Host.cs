@@ -227,15 +227,6 @@ namespace UnityEngine {
 
 		// ---------- objects ----------
 
-		/// <summary>Live objects (not destroyed, not templates), active or not, in creation order.</summary>
-		public static List<GameObject> Objects {
-			get {
-				List<GameObject> list = new List<GameObject>();
-				foreach (GameObject go in s_Objects) if (!go.m_Destroyed && !go.IsTemplate) list.Add(go);
-				return list;
-			}
-		}
-
 		/// <summary>The first live object with this name that is active in the hierarchy, or null.</summary>
 		public static GameObject Find(string name) {
 			foreach (GameObject go in s_Objects) if (go.m_Name == name && go.activeInHierarchy) return go;

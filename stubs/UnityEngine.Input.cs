@@ -12,10 +12,6 @@ namespace UnityEngine {
 			Input.s_Buttons[0] = down;
 		}
 
-		public static void SetMouseButton(int button, bool down) {
-			Input.s_Buttons[button] = down;
-		}
-
 		/// <summary>Current touches (none when called with no positions); a touch's phase is Began in its first frame.</summary>
 		public static void SetTouches(params Vector2[] positions) {
 			Input.s_TouchPositions = positions ?? new Vector2[0];
@@ -86,10 +82,6 @@ namespace UnityEngine {
 		public static Vector3 acceleration { get { return s_Acceleration; } }
 		public static int touchCount { get { return s_Touches.Length; } }
 		public static Touch[] touches { get { return (Touch[])s_Touches.Clone(); } }
-
-		public static Touch GetTouch(int index) {
-			return s_Touches[index];
-		}
 
 		public static bool GetMouseButtonDown(int button) {
 			return s_Down[button];
@@ -190,7 +182,6 @@ namespace UnityEngine {
 		internal Transform m_Transform;
 
 		public Transform transform { get { return m_Transform; } }
-		public BoxCollider2D collider { get { return ReferenceEquals(m_Transform, null) ? null : m_Transform.GetComponent<BoxCollider2D>(); } }
 		public Vector2 point { get; set; }
 
 		public static implicit operator bool(RaycastHit2D hit) {
@@ -199,10 +190,6 @@ namespace UnityEngine {
 	}
 
 	public class Camera : Behaviour {
-		public float orthographicSize { get; set; } = 5f;
-		public float fieldOfView { get; set; } = 60f;
-		public float depth { get; set; }
-
 		/// <summary>The first enabled camera, active in the hierarchy, tagged "MainCamera".</summary>
 		public static Camera main {
 			get {
@@ -215,10 +202,6 @@ namespace UnityEngine {
 		}
 
 		public Vector3 ScreenToWorldPoint(Vector3 position) {
-			return position;
-		}
-
-		public Vector3 WorldToScreenPoint(Vector3 position) {
 			return position;
 		}
 

@@ -56,7 +56,6 @@ namespace UnityEngine {
 		public string[] shaderKeywords { get; set; } = new string[0];
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
 		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 
 		public void SetTexture(string name, Texture value) {
@@ -132,9 +131,6 @@ namespace UnityEngine {
 	}
 
 	public static class Graphics {
-		public static void Blit(Texture source, RenderTexture dest) {
-		}
-
 		public static void Blit(Texture source, RenderTexture dest, Material mat) {
 		}
 	}
@@ -148,7 +144,6 @@ namespace UnityEngine {
 		}
 
 		public string text { get; private set; }
-		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
 
 		public override string ToString() {
 			return text;
@@ -156,9 +151,6 @@ namespace UnityEngine {
 	}
 
 	public class Font : Object {
-	}
-
-	public class Mesh : Object {
 	}
 
 	public enum FontStyle {
@@ -177,10 +169,6 @@ namespace UnityEngine {
 		/// <summary>A TextAsset from the Resources folder beside the assembly; otherwise a blank placeholder named name (a template object for GameObject and components).</summary>
 		public static T Load<T>(string path) where T : Object {
 			return (T)EngineHost.LoadResource(typeof(T), path);
-		}
-
-		public static Object Load(string path, Type type) {
-			return EngineHost.LoadResource(type, path);
 		}
 
 		public static void UnloadUnusedAssets() {
@@ -250,8 +238,6 @@ namespace UnityEngine {
 		public int fontSize { get; set; }
 		public FontStyle fontStyle { get; set; }
 		public float lineSpacing { get; set; } = 1f;
-		public float offsetZ { get; set; }
-		public float tabSize { get; set; } = 4f;
 		public bool richText { get; set; } = true;
 		public TextAnchor anchor { get; set; }
 		public TextAlignment alignment { get; set; }
@@ -259,7 +245,6 @@ namespace UnityEngine {
 
 	public class Collider : Component {
 		public bool enabled { get; set; } = true;
-		public bool isTrigger { get; set; }
 	}
 
 	public class BoxCollider : Collider {
@@ -268,18 +253,14 @@ namespace UnityEngine {
 	}
 
 	public class Collider2D : Behaviour {
-		public bool isTrigger { get; set; }
-		public Vector2 offset { get; set; }
 	}
 
 	public class BoxCollider2D : Collider2D {
-		public Vector2 size { get; set; } = new Vector2(1f, 1f);
 	}
 
 	public class AnimationClip : Object {
 		/// <summary>Length in seconds; a blank clip lasts 0.5 s.</summary>
 		public float length { get; set; } = 0.5f;
-		public bool legacy { get; set; } = true;
 		public WrapMode wrapMode { get; set; }
 	}
 
@@ -289,12 +270,7 @@ namespace UnityEngine {
 
 	public class AnimationState {
 		internal AnimationClip m_Clip;
-		public string name { get { return m_Clip.name; } }
-		public AnimationClip clip { get { return m_Clip; } }
 		public float length { get { return m_Clip.length; } }
-		public float speed { get; set; } = 1f;
-		public float time { get; set; }
-		public WrapMode wrapMode { get; set; }
 	}
 
 	public class Animation : Behaviour {
@@ -304,7 +280,6 @@ namespace UnityEngine {
 		[NonSerialized] AnimationClip m_Playing;
 		[NonSerialized] float m_PlayStart;
 
-		public bool playAutomatically { get; set; } = true;
 		public WrapMode wrapMode { get; set; }
 
 		public AnimationClip clip { get { return m_Clip; } set { m_Clip = value; } }
@@ -346,16 +321,8 @@ namespace UnityEngine {
 			return true;
 		}
 
-		public bool IsPlaying(string name) {
-			return isPlaying && m_Playing.name == name;
-		}
-
 		public void Stop() {
 			m_Playing = null;
-		}
-
-		public void Stop(string name) {
-			if (IsPlaying(name)) m_Playing = null;
 		}
 
 		/// <summary>Playing while the played clip's length has not passed (scaled time), always for a looping clip.</summary>
@@ -371,10 +338,6 @@ namespace UnityEngine {
 	public class ParticleSystem : Component {
 		[NonSerialized] bool m_Playing;
 		[NonSerialized] bool m_Paused;
-
-		public bool isPlaying { get { return m_Playing && !m_Paused; } }
-		public bool isPaused { get { return m_Paused; } }
-		public bool isStopped { get { return !m_Playing; } }
 
 		public void Play() {
 			Play(true);

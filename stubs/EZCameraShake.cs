@@ -17,10 +17,6 @@ namespace EZCameraShake {
 		float remaining;
 		Vector3 offset;
 
-		public bool IsShaking {
-			get { return remaining > 0; }
-		}
-
 		void Awake() {
 			Instance = this;
 		}

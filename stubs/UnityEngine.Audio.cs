@@ -19,8 +19,6 @@ namespace UnityEngine {
 		public float pitch { get; set; } = 1f;
 		public float spatialBlend { get; set; }
 		public bool loop { get; set; }
-		public bool mute { get; set; }
-		public bool playOnAwake { get; set; } = true;
 
 		/// <summary>True from Play until the clip's length has passed in scaled time (always while looping); false when paused or stopped.</summary>
 		public bool isPlaying {
@@ -30,8 +28,6 @@ namespace UnityEngine {
 				return Elapsed() < clip.length;
 			}
 		}
-
-		public float time { get { return m_Playing ? Elapsed() : 0f; } }
 
 		float Elapsed() {
 			return m_Paused ? m_Position : m_Position + (Time.time - m_ResumedAt) * Math.Abs(pitch);
@@ -79,7 +75,6 @@ namespace UnityEngine.Audio {
 			if (!m_Snapshots.TryGetValue(name, out s)) {
 				s = new AudioMixerSnapshot();
 				s.name = name;
-				s.m_Mixer = this;
 				m_Snapshots[name] = s;
 			}
 			return s;
@@ -95,12 +90,5 @@ namespace UnityEngine.Audio {
 	}
 
 	public class AudioMixerSnapshot : Object {
-		internal AudioMixer m_Mixer;
-
-		public AudioMixer audioMixer { get { return m_Mixer; } }
-
-		public void TransitionTo(float timeToReach) {
-			if (!ReferenceEquals(m_Mixer, null)) m_Mixer.TransitionToSnapshots(new AudioMixerSnapshot[] { this }, new float[] { 1f }, timeToReach);
-		}
 	}
 }

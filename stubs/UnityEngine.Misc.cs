@@ -188,11 +188,7 @@ namespace UnityEngine {
 		string m_Error;
 		byte[] m_Bytes = new byte[0];
 
-		public WWW(string url) : this(url, null) {
-		}
-
 		public WWW(string url, WWWForm form) {
-			this.url = url;
 			if (url.StartsWith(CrossPromoService.Address)) {
 				m_Text = CrossPromoService.Answer(form == null ? new List<KeyValuePair<string, string>>() : form.m_Fields);
 				m_Done = true;
@@ -212,11 +208,9 @@ namespace UnityEngine {
 			});
 		}
 
-		public string url { get; private set; }
 		public bool isDone { get { return m_Done; } }
 		public string error { get { return m_Done ? m_Error : null; } }
 		public string text { get { return m_Done ? m_Text : ""; } }
-		public byte[] bytes { get { return m_Done ? m_Bytes : new byte[0]; } }
 
 		public void Dispose() {
 		}
@@ -281,10 +275,6 @@ namespace UnityEngine {
 			return (T)Answer(methodName, args);
 		}
 
-		public void Call(string methodName, params object[] args) {
-			Answer(methodName, args);
-		}
-
 		public T Get<T>(string fieldName) {
 			return (T)Answer(fieldName, null);
 		}
@@ -342,17 +332,6 @@ namespace UnityEngine {
 		public RequireComponent(Type requiredComponent) {
 			m_Type0 = requiredComponent;
 		}
-
-		public RequireComponent(Type requiredComponent, Type requiredComponent2) {
-			m_Type0 = requiredComponent;
-			m_Type1 = requiredComponent2;
-		}
-
-		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) {
-			m_Type0 = requiredComponent;
-			m_Type1 = requiredComponent2;
-			m_Type2 = requiredComponent3;
-		}
 	}
 
 	[AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
@@ -396,10 +375,6 @@ namespace UnityEngine {
 		public static int NameToLayer(string layerName) {
 			for (int i = 0; i < s_Layers.Length; i++) if (s_Layers[i] != "" && s_Layers[i] == layerName) return i;
 			return -1;
-		}
-
-		public static string LayerToName(int layer) {
-			return layer >= 0 && layer < s_Layers.Length ? s_Layers[layer] : "";
 		}
 	}
 }

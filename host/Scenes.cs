@@ -1,5 +1,5 @@
 // The game's two scenes as the engine would load them: the objects each holds and the scene data
-// a job needs (lane positions, the pool's car types, arrays a screen indexes). Every other
+// the scripts need (lane positions, the pool's car types, arrays a screen indexes). Every other
 // serialized field is left to the engine stand-in's blank placeholders.
 using System;
 using System.Collections;
@@ -83,8 +83,7 @@ public static class Scenes {
 		GameObject guiCam = new GameObject("GUICamera");
 		guiCam.AddComponent<Camera>();
 		GUI2D gui = guiCam.AddComponent<GUI2D>();
-		GameObject game = new GameObject("Game");
-		game.AddComponent<Game>();
+		new GameObject("Game").AddComponent<Game>();
 		new GameObject("PluginManager").AddComponent<PluginManager>();
 		new GameObject("IPodMusicPlugin").AddComponent<IPodMusicPlugin>();
 
@@ -122,13 +121,13 @@ public static class Scenes {
 		foreach (string f in new[] { "rend_inputIcons", "goLightsOff", "goLightsOn" }) Arr(gui.p_Hud, f, 3);
 		foreach (string f in new[] { "goMissionParams", "txt_missionTitles", "txt_missionValues", "goMissionCompleted", "goMissionFailed",
 			"goMissionOncomingTraffic", "goMissionPoliceChase", "goMissionWheelie", "psMissionCompleted", "progressBars" })
-			Arr(gui.p_Hud, f, 3);
+			Arr(gui.p_Hud, f, MissionSystem.MISSIONS_PER_LEVEL);
 		foreach (string f in new[] { "btn_buffs", "go_buffs_notenoughcash", "go_buffs_notSelected", "go_buffs_selected", "txt_buffs_title", "txt_buffs_price" })
 			Arr(gui.p_Hud, f, 2);
 		foreach (Transform layout in new[] { gui.p_Hud.goControlTouchOneSide, gui.p_Hud.goControlTouchTwoSides, gui.p_Hud.goControlTilt,
 			gui.p_Hud.goControlTouchOneSideManual, gui.p_Hud.goControlTiltManual })
 			foreach (string b in new[] { "TurnLeft", "TurnRight", "Brake", "Wheelie", "Acceleration" }) Child(layout, b);
-		Arr(gui.p_MissionGUI, "missions", 3);
+		Arr(gui.p_MissionGUI, "missions", MissionSystem.MISSIONS_PER_LEVEL);
 		Arr(gui.p_ResultsGUI, "upgradeTutorialIcons", 3);
 		foreach (string f in new[] { "btn_buyPack", "txt_pack_value", "txt_pack_price" }) Arr(gui.p_ShopGUI, f, ShopGUI.iapPackValues.Count);
 		Arr(gui.p_GameModeGUI, "goTypes", 2);
@@ -235,7 +234,7 @@ public static class Scenes {
 	static void Arr(Component owner, string field, int n) {
 		FieldInfo f = owner.GetType().GetField(field);
 		Type et = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.GetGenericArguments()[0];
-		IList list = f.FieldType.IsArray ? (IList)Array.CreateInstance(et, n) : (IList)Activator.CreateInstance(f.FieldType);
+		IList list = f.FieldType.IsArray ? Array.CreateInstance(et, n) : (IList)Activator.CreateInstance(f.FieldType);
 		for (int i = 0; i < n; i++) {
 			object v;
 			if (et == typeof(Material)) v = new Material((Shader)null);

@@ -227,15 +227,6 @@ namespace UnityEngine {
 
 		// ---------- objects ----------
 
-		/// <summary>Live objects (not destroyed, not templates), active or not, in creation order.</summary>
-		public static List<GameObject> Objects {
-			get {
-				List<GameObject> list = new List<GameObject>();
-				foreach (GameObject go in s_Objects) if (!go.m_Destroyed && !go.IsTemplate) list.Add(go);
-				return list;
-			}
-		}
-
 		/// <summary>The first live object with this name that is active in the hierarchy, or null.</summary>
 		public static GameObject Find(string name) {
 			foreach (GameObject go in s_Objects) if (go.m_Name == name && go.activeInHierarchy) return go;
@@ -386,8 +377,8 @@ namespace UnityEngine {
 
 		static string MethodName(IEnumerator routine) {
 			string n = routine.GetType().Name;
-			int a = n.IndexOf('<'), b = n.IndexOf('>');
-			return a >= 0 && b > a ? n.Substring(a + 1, b - a - 1) : n;
+			int open = n.IndexOf('<'), close = n.IndexOf('>');
+			return open >= 0 && close > open ? n.Substring(open + 1, close - open - 1) : n;
 		}
 
 		internal static void StopCoroutine(Coroutine co) {
@@ -650,7 +641,7 @@ namespace UnityEngine {
 
 		// ---------- scene-data placeholders ----------
 
-		/// <summary>Fills each null serialized engine-object field of the components under root with a blank placeholder (see ENGINE.md "Scene data").</summary>
+		/// <summary>Fills each null serialized engine-object field of the components under root with a blank placeholder.</summary>
 		public static void FillPlaceholders(GameObject root) {
 			s_Suspend++;
 			try {
